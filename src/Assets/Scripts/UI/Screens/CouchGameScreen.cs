@@ -51,7 +51,7 @@ public abstract class CouchGameScreen : MonoBehaviour
 	}
 
 	#region Transitions
-	public virtual void TransitionIn(TransitionInType transitionType, float transitionTime, float transitionDelay)
+	public virtual void TransitionIn(TransitionInType transitionType, float transitionTime, float transitionDelay = 0f)
 	{
 		TransitionIn(transitionType, transitionTime, transitionDelay, null);
 	}
@@ -88,7 +88,7 @@ public abstract class CouchGameScreen : MonoBehaviour
 		}
 	}
 
-	public virtual void TransitionOut(TransitionOutType transitionType, float transitionTime, float transitionDelay)
+	public virtual void TransitionOut(TransitionOutType transitionType, float transitionTime, float transitionDelay = 0f)
 	{
 		TransitionOut(transitionType, transitionTime, transitionDelay, null);
 	}

@@ -1,0 +1,7 @@
+public enum ActionCode {
+	JUMP,
+	SELECT,
+	NEXT,
+	PREVIOUS,
+	BACK
+}

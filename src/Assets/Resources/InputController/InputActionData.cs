@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class InputActionData : ScriptableObject
+{
+	public InputAction[] inputActions;
+}

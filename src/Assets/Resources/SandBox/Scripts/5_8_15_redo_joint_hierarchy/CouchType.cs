@@ -1,0 +1,6 @@
+public enum CouchType
+{
+	BIG_RED,
+	SUPER_COUCH,
+	DIRTY_PIG
+}

@@ -1,0 +1,6 @@
+public enum CouchGameSong
+{
+    LORVEZA_CALVENO_JAM,
+    RENVOZA,
+    CONGRATS
+}

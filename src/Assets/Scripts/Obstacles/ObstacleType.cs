@@ -1,0 +1,7 @@
+public enum ObstacleType
+{
+	GROUND,
+	AIR,
+	BOUNCE,
+	VERTICAL
+}

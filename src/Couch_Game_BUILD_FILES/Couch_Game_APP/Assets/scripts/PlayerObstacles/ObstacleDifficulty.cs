@@ -1,0 +1,6 @@
+public enum ObstacleDifficulty
+{
+	EASY,
+	MEDIUM,
+	HARD
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IGameUI
+{
+	void PositionFromAnchor(Transform anchor);
+}

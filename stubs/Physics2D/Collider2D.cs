@@ -1,0 +1,130 @@
+// Stand-in for Unity's 2D physics (UnityEngine Physics2D): Collider2D and BoxCollider2D, axis-aligned boxes in world space (rotation ignored).
+using System;
+
+namespace UnityEngine
+{
+	public class Collider2D : Behaviour
+	{
+		private static int s_nextId;
+
+		private bool m_isTrigger;
+
+		// Identifies the collider in Physics2D's contact pairs
+		internal readonly int m_id = ++s_nextId;
+
+		// Physics2D's data of the current step: body, kind, layer, world box, next collider of the same body
+		internal Rigidbody2D m_body;
+		internal bool m_dynamic;
+		internal bool m_trigger;
+		internal int m_layer;
+		internal float m_minX, m_minY, m_maxX, m_maxY;
+		internal Collider2D m_nextOfBody;
+		// The body lookup is cached while the live bodies (by version) and this collider's parent stay the same
+		internal int m_bodyVersion;
+		internal Transform m_bodyParent;
+
+		public bool isTrigger
+		{
+			get { return m_isTrigger; }
+			set { m_isTrigger = value; }
+		}
+
+		// The Rigidbody2D on this object or the nearest parent that has one
+		public Rigidbody2D attachedRigidbody
+		{
+			get
+			{
+				for (Transform t = transform; !ReferenceEquals(t, null); t = t.parent)
+				{
+					Rigidbody2D body = t.GetComponent<Rigidbody2D>();
+					if (body != null)
+					{
+						return body;
+					}
+				}
+				return null;
+			}
+		}
+
+		public Bounds bounds
+		{
+			get
+			{
+				float minX, minY, maxX, maxY;
+				GetWorldBox(out minX, out minY, out maxX, out maxY);
+				return new Bounds(new Vector3((minX + maxX) * 0.5f, (minY + maxY) * 0.5f, transform.position.z), new Vector3(maxX - minX, maxY - minY, 0f));
+			}
+		}
+
+		// The world-space axis-aligned box of the collider; a bare Collider2D is a point
+		internal virtual void GetWorldBox(out float minX, out float minY, out float maxX, out float maxY)
+		{
+			Vector3 p = transform.position;
+			minX = maxX = p.x;
+			minY = maxY = p.y;
+		}
+
+		internal override void CopyFrom(Component source, Func<Object, Object> map)
+		{
+			base.CopyFrom(source, map);
+			m_isTrigger = ((Collider2D)source).m_isTrigger;
+		}
+	}
+
+	public sealed class BoxCollider2D : Collider2D
+	{
+		private Vector2 m_size = new Vector2(1f, 1f);
+		private Vector2 m_offset;
+
+		public Vector2 size
+		{
+			get { return m_size; }
+			set { m_size = value; }
+		}
+
+		public Vector2 offset
+		{
+			get { return m_offset; }
+			set { m_offset = value; }
+		}
+
+		// Unity 4's name for offset
+		public Vector2 center
+		{
+			get { return m_offset; }
+			set { m_offset = value; }
+		}
+
+		// Centre: the offset through the object's world matrix; half size: size times the matrix's axis scales
+		internal override void GetWorldBox(out float minX, out float minY, out float maxX, out float maxY)
+		{
+			Matrix4x4 m = m_gameObject.m_transform.localToWorldMatrix;
+			float ox = m_offset.x;
+			float oy = m_offset.y;
+			float cx = m.m00 * ox + m.m01 * oy + m.m03;
+			float cy = m.m10 * ox + m.m11 * oy + m.m13;
+			float hx = m_size.x * 0.5f * (float)Math.Sqrt(m.m00 * m.m00 + m.m10 * m.m10 + m.m20 * m.m20);
+			float hy = m_size.y * 0.5f * (float)Math.Sqrt(m.m01 * m.m01 + m.m11 * m.m11 + m.m21 * m.m21);
+			if (hx < 0f)
+			{
+				hx = -hx;
+			}
+			if (hy < 0f)
+			{
+				hy = -hy;
+			}
+			minX = cx - hx;
+			maxX = cx + hx;
+			minY = cy - hy;
+			maxY = cy + hy;
+		}
+
+		internal override void CopyFrom(Component source, Func<Object, Object> map)
+		{
+			base.CopyFrom(source, map);
+			BoxCollider2D box = (BoxCollider2D)source;
+			m_size = box.m_size;
+			m_offset = box.m_offset;
+		}
+	}
+}
