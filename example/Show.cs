@@ -43,8 +43,8 @@ public static class Show
 		if (couch != null && couch.gameObject.activeInHierarchy)
 		{
 			Vector3 p = couch.transform.position;
-			string state = couch.couch.isGrounded ? "grounded" : "in the air";
-			Console.WriteLine("couch: " + couch.couchType + " x=" + Number(p.x) + " y=" + Number(p.y) + " " + state);
+			string state = couch.couch.isGrounded ? "grounded" : "airborne";
+			Console.WriteLine("couch: x=" + Number(p.x) + " y=" + Number(p.y) + " " + state + " (" + couch.couchType + ")");
 		}
 
 		if (main.hud != null && main.hud.gameObject.activeInHierarchy || couch != null && couch.gameObject.activeInHierarchy)
@@ -166,9 +166,13 @@ public static class Show
 			GirlObject girl = obstacle as GirlObject;
 			if (girl != null)
 			{
+				// A fan is a ragdoll held by the couch (or let go at the game's end): her torso says where she is
+				Rigidbody2D torso = girl.parts[0].rigidbody2D;
+				bool ragdoll = torso != null && !torso.isKinematic;
 				bool onCouch = girl.attachmentJoint != null;
-				Vector3 p = onCouch ? girl.parts[0].transform.position : girl.transform.position;
-				lines.Add(new KeyValuePair<float, string>(p.x, "girl " + girl.gameObject.name + " x=" + Number(p.x) + " y=" + Number(p.y) + (onCouch ? " on the couch" : "")));
+				Vector3 p = ragdoll ? girl.parts[0].transform.position : girl.transform.position;
+				string state = onCouch ? " on the couch" : (ragdoll ? " thrown off" : "");
+				lines.Add(new KeyValuePair<float, string>(p.x, "girl " + girl.gameObject.name + " x=" + Number(p.x) + " y=" + Number(p.y) + state));
 			}
 			else
 			{

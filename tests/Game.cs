@@ -45,12 +45,7 @@ public static class Game
 	// stand-ins of that game (e.g. marking a product paid at the store) before the game starts.
 	public static string RunInContext(string data, string script, Action<Assembly> before, params string[] options)
 	{
-		AssemblyLoadContext context = new AssemblyLoadContext("game", true);
-		context.Resolving += (ctx, name) =>
-		{
-			string path = Path.Combine(s_bin, name.Name + ".dll");
-			return File.Exists(path) ? ctx.LoadFromAssemblyPath(path) : null;
-		};
+		AssemblyLoadContext context = new GameContext();
 		Assembly stubs = context.LoadFromAssemblyPath(Path.Combine(s_bin, "Stubs.dll"));
 		Assembly host = context.LoadFromAssemblyPath(Path.Combine(s_bin, "example.dll"));
 		string[] args = new string[options.Length + 2];
@@ -76,6 +71,20 @@ public static class Game
 				context.Unload();
 			}
 			return writer.ToString();
+		}
+	}
+
+	// The game's own assemblies load anew in the context; the framework's are shared.
+	class GameContext : AssemblyLoadContext
+	{
+		public GameContext() : base("game", true)
+		{
+		}
+
+		protected override Assembly Load(AssemblyName name)
+		{
+			string path = Path.Combine(s_bin, name.Name + ".dll");
+			return name.Name == "Stubs" || name.Name == "OuchCouch" || name.Name == "example" ? LoadFromAssemblyPath(path) : null;
 		}
 	}
 

@@ -26,7 +26,6 @@ namespace Holoville.HOTween
 			return tweener;
 		}
 
-		// from the values in parms back to the current ones, shaking on an elastic curve of that amplitude and period (seconds)
 		public static Tweener Shake(object target, float duration, TweenParms parms, float shakeAmplitude, float shakePeriod)
 		{
 			Tweener tweener = new Tweener(target, duration, parms, true);
@@ -104,7 +103,6 @@ namespace Holoville.HOTween
 		#endregion
 
 		#region Host
-		// One frame: every tween advances (also on inactive targets); callbacks may start or kill tweens meanwhile.
 		internal static void Update(float dt)
 		{
 			TweenComponent[] current = s_components.ToArray();

@@ -62,7 +62,6 @@ namespace Holoville.HOTween
 			return InsertCallback(m_duration, callback);
 		}
 
-		// Places the tweener at that time (it leaves HOTween's own update: this sequence drives it); returns the duration.
 		public float Insert(float time, Tweener tweener)
 		{
 			if (tweener == null)
@@ -215,7 +214,6 @@ namespace Holoville.HOTween
 			}
 		}
 
-		// plays the timeline from one position to the next: tweeners whose span it crosses, then callbacks it passes
 		private void MoveTo(float from, float to)
 		{
 			bool forward = to >= from;

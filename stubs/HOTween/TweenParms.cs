@@ -29,7 +29,6 @@ namespace Holoville.HOTween
 		internal Action onStart { get { return m_onStart; } }
 		internal Action onComplete { get { return m_onComplete; } }
 
-		// Animates the field or property of that name to the value (or by the value, if relative).
 		public TweenParms Prop(string propertyName, object endValue)
 		{
 			return Prop(propertyName, endValue, false);

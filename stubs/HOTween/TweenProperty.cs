@@ -23,7 +23,6 @@ namespace Holoville.HOTween
 		private object m_value;
 		private bool m_relative;
 
-		// start and end, as three components (a float uses the first; a Quaternion its euler angles)
 		private float[] m_start = new float[3];
 		private float[] m_end = new float[3];
 

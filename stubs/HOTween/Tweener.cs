@@ -181,7 +181,6 @@ namespace Holoville.HOTween
 			}
 		}
 
-		// Driven by a sequence: time since the tweener's place in it (delay included), 0 .. fullDuration.
 		internal void GoTo(float time)
 		{
 			if (m_killed)
@@ -214,7 +213,6 @@ namespace Holoville.HOTween
 			}
 		}
 
-		// the first played moment: To tweens take their start values now, then OnStart; false if that killed it
 		private bool Begin()
 		{
 			if (!m_started)

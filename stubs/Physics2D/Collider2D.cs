@@ -12,14 +12,12 @@ namespace UnityEngine
 		// Identifies the collider in Physics2D's contact pairs
 		internal readonly int m_id = ++s_nextId;
 
-		// Physics2D's data of the current step: body, kind, layer, world box, next collider of the same body
 		internal Rigidbody2D m_body;
 		internal bool m_dynamic;
 		internal bool m_trigger;
 		internal int m_layer;
 		internal float m_minX, m_minY, m_maxX, m_maxY;
 		internal Collider2D m_nextOfBody;
-		// The body lookup is cached while the live bodies (by version) and this collider's parent stay the same
 		internal int m_bodyVersion;
 		internal Transform m_bodyParent;
 
@@ -27,33 +25,6 @@ namespace UnityEngine
 		{
 			get { return m_isTrigger; }
 			set { m_isTrigger = value; }
-		}
-
-		// The Rigidbody2D on this object or the nearest parent that has one
-		public Rigidbody2D attachedRigidbody
-		{
-			get
-			{
-				for (Transform t = transform; !ReferenceEquals(t, null); t = t.parent)
-				{
-					Rigidbody2D body = t.GetComponent<Rigidbody2D>();
-					if (body != null)
-					{
-						return body;
-					}
-				}
-				return null;
-			}
-		}
-
-		public Bounds bounds
-		{
-			get
-			{
-				float minX, minY, maxX, maxY;
-				GetWorldBox(out minX, out minY, out maxX, out maxY);
-				return new Bounds(new Vector3((minX + maxX) * 0.5f, (minY + maxY) * 0.5f, transform.position.z), new Vector3(maxX - minX, maxY - minY, 0f));
-			}
 		}
 
 		// The world-space axis-aligned box of the collider; a bare Collider2D is a point
@@ -88,14 +59,6 @@ namespace UnityEngine
 			set { m_offset = value; }
 		}
 
-		// Unity 4's name for offset
-		public Vector2 center
-		{
-			get { return m_offset; }
-			set { m_offset = value; }
-		}
-
-		// Centre: the offset through the object's world matrix; half size: size times the matrix's axis scales
 		internal override void GetWorldBox(out float minX, out float minY, out float maxX, out float maxY)
 		{
 			Matrix4x4 m = m_gameObject.m_transform.localToWorldMatrix;

@@ -63,36 +63,16 @@ namespace UnityEngine
 		private static readonly List<Collider2D> s_linecastColliders = new List<Collider2D>();
 
 		private static int s_step;
-		// Changes whenever the set of live bodies changes (colliders' cached bodies are then looked up again)
 		private static int s_bodyVersion = 1;
 
-		public static Vector2 gravity
+		public static void IgnoreLayerCollision(int layer1, int layer2)
 		{
-			get { return s_gravity; }
-			set { s_gravity = value; }
-		}
-
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-		{
-			if (layer1 < 0 || layer1 > 31 || layer2 < 0 || layer2 > 31)
-			{
-				throw new ArgumentOutOfRangeException("layer1", "Layer numbers must be between 0 and 31.");
-			}
-			if (ignore)
-			{
-				s_ignoredLayers[layer1] |= 1 << layer2;
-				s_ignoredLayers[layer2] |= 1 << layer1;
-			}
-			else
-			{
-				s_ignoredLayers[layer1] &= ~(1 << layer2);
-				s_ignoredLayers[layer2] &= ~(1 << layer1);
-			}
+			s_ignoredLayers[layer1] |= 1 << layer2;
+			s_ignoredLayers[layer2] |= 1 << layer1;
 		}
 
 		#region Linecast
 
-		// The enabled collider (triggers included, as Unity's default) in layerMask that the segment touches nearest to start
 		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask)
 		{
 			RaycastHit2D best = new RaycastHit2D();
@@ -119,14 +99,9 @@ namespace UnityEngine
 				{
 					best.m_fraction = t0;
 					best.m_collider = c;
-					best.m_point = new Vector2(start.x + dx * t0, start.y + dy * t0);
 				}
 			}
 			s_linecastColliders.Clear();
-			if (ReferenceEquals(best.m_collider, null))
-			{
-				best.m_fraction = 0f;
-			}
 			return best;
 		}
 
@@ -160,7 +135,6 @@ namespace UnityEngine
 
 		#region Fixed step
 
-		// One fixed step, after FixedUpdate: dynamic bodies move, joints hold, then contacts are found, resolved and reported
 		internal static void Simulate(float dt)
 		{
 			s_step++;
@@ -281,7 +255,6 @@ namespace UnityEngine
 			}
 		}
 
-		// The live Rigidbody2D on the collider's object or its nearest parent; CollectColliders keeps it while the live bodies and the collider's parent stay the same
 		private static Rigidbody2D AttachedBody(Collider2D c)
 		{
 			Transform t = c.m_gameObject.m_transform;
@@ -406,7 +379,6 @@ namespace UnityEngine
 					Queue(contact, kind, MessageKind.STAY);
 					return;
 				}
-				// isTrigger (or a body) changed while touching: the old contact ends, a new one begins
 				Queue(contact, contact.kind, MessageKind.EXIT);
 			}
 			contact = new Contact();
@@ -420,16 +392,13 @@ namespace UnityEngine
 			{
 				contact.toA = new Collision2D();
 				contact.toA.m_collider = b;
-				contact.toA.m_rigidbody = b.m_body;
 				contact.toB = new Collision2D();
 				contact.toB.m_collider = a;
-				contact.toB.m_rigidbody = a.m_body;
 			}
 			s_contacts[key] = contact;
 			Queue(contact, kind, MessageKind.ENTER);
 		}
 
-		// Pushes the dynamic body (or both, half each) out along the axis of least overlap and stops it along that axis
 		private static void Separate(Collider2D a, Collider2D b, float overlapX, float overlapY)
 		{
 			bool alongX = overlapX < overlapY;
@@ -504,7 +473,6 @@ namespace UnityEngine
 			}
 		}
 
-		// Removes the velocity that carries the body back into the other (direction: away from it)
 		private static void Stop(Rigidbody2D body, bool alongX, float direction)
 		{
 			Vector2 v = body.velocity;
@@ -529,7 +497,6 @@ namespace UnityEngine
 			body.velocity = v;
 		}
 
-		// Pairs not touching this step (a side disabled, deactivated, destroyed or moved apart) end
 		private static void FindExits()
 		{
 			foreach (KeyValuePair<long, Contact> pair in s_contacts)
@@ -557,7 +524,6 @@ namespace UnityEngine
 			s_messages.Add(m);
 		}
 
-		// Messages go out after the step, to each collider's object and to its body's object when that is another one
 		private static void Dispatch()
 		{
 			int count = s_messages.Count;

@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal Vector2 m_force;
 		internal float m_torque;
 
-		// Physics2D's data of the current step: the step it was live in, its first collider (Collider2D.m_nextOfBody for the rest)
 		internal int m_step;
 		internal Collider2D m_firstCollider;
 
@@ -93,7 +92,6 @@ namespace UnityEngine
 			}
 		}
 
-		// One fixed step of a dynamic body: velocity from gravity and forces, then position and rotation
 		internal void Integrate(float dt, Vector2 gravity)
 		{
 			Vector2 force = m_force;

@@ -31,7 +31,6 @@ namespace UnityEngine
 			}
 		}
 
-		// Copies the engine state of `source` (same type) into this clone component; see Object.cs
 		internal virtual void CopyFrom(Component source, Func<Object, Object> map)
 		{
 		}
@@ -39,16 +38,6 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return m_gameObject.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return m_gameObject.GetComponent(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return m_gameObject.GetComponents<T>();
 		}
 
 		public T GetComponentInChildren<T>()
@@ -59,11 +48,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			return m_gameObject.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return m_gameObject.GetComponentInParent<T>();
 		}
 
 		public Renderer renderer
@@ -84,11 +68,6 @@ namespace UnityEngine
 		public Rigidbody2D rigidbody2D
 		{
 			get { return m_gameObject.GetComponent<Rigidbody2D>(); }
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			Scene.SendMessage(m_gameObject, methodName, value, options);
 		}
 	}
 
@@ -141,11 +120,6 @@ namespace UnityEngine
 				return null;
 			}
 			return Scene.StartCoroutine(this, routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Scene.StopCoroutines(this);
 		}
 	}
 }

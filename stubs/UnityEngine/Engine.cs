@@ -17,25 +17,21 @@ namespace UnityStub
 			UnityEngine.Random.Seed(seed);
 		}
 
-		// Every folder named "Resources" under dir: its *.json data assets, by path relative to it without extension
 		public static void AddResourcesFolder(string dir)
 		{
 			Resources.AddResourcesFolder(dir);
 		}
 
-		// Resources.Load(path) finds it; asset.name is how JSON references find it. A GameObject becomes a prefab.
 		public static void RegisterAsset(string resourcesPath, Object asset)
 		{
 			Resources.RegisterAsset(resourcesPath, asset);
 		}
 
-		// Takes go and its children out of the running scene (never awakened, updated or found); registers it by name
 		public static void MakePrefab(GameObject go)
 		{
 			Scene.MakePrefab(go);
 		}
 
-		// Awake (then OnEnable) every active scene behaviour in creation order; afterwards creation and activation awake at once
 		public static void LoadScene()
 		{
 			Scene.LoadScene();
@@ -79,11 +75,6 @@ namespace UnityStub
 			Input.KeyUp(k);
 		}
 
-		public static void SetAxis(string name, float value)
-		{
-			Input.SetAxis(name, value);
-		}
-
 		public static void SetReachability(NetworkReachability r)
 		{
 			Application.internetReachability = r;
@@ -95,7 +86,6 @@ namespace UnityStub
 			Scene.ApplicationPause(paused);
 		}
 
-		// OnApplicationQuit() to every active behaviour; PlayerPrefs are written as Unity does on quit
 		public static void Quit()
 		{
 			Scene.ApplicationQuit();

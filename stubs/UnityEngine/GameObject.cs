@@ -22,7 +22,6 @@ namespace UnityEngine
 		{
 		}
 
-		// inScene false: built by Instantiate, which registers the whole clone once it is complete
 		internal GameObject(string name, bool inScene)
 		{
 			base.name = name;
@@ -82,7 +81,6 @@ namespace UnityEngine
 			RefreshActive();
 		}
 
-		// Recomputes activeInHierarchy for this object and its children, delivering Awake/OnEnable/OnDisable
 		internal void RefreshActive()
 		{
 			Transform parent = m_transform.m_parent;
@@ -106,7 +104,6 @@ namespace UnityEngine
 			}
 		}
 
-		// After Transform.SetParent: adopt the new parent's scene membership, then refresh activation
 		internal void OnParentChanged()
 		{
 			Transform parent = m_transform.m_parent;
@@ -221,19 +218,6 @@ namespace UnityEngine
 				CollectInChildren(child.m_gameObject, includeInactive, result);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_transform; t != null; t = t.m_parent)
-			{
-				if (!t.m_gameObject.m_activeInHierarchy)
-					continue;
-				T found = t.m_gameObject.GetComponent<T>();
-				if (found != null)
-					return found;
-			}
-			return default(T);
-		}
-
 		#endregion
 
 		#region Unity 4 shortcuts
@@ -241,21 +225,6 @@ namespace UnityEngine
 		public Renderer renderer
 		{
 			get { return GetComponent<Renderer>(); }
-		}
-
-		public Collider collider
-		{
-			get { return GetComponent<Collider>(); }
-		}
-
-		public Collider2D collider2D
-		{
-			get { return GetComponent<Collider2D>(); }
-		}
-
-		public Rigidbody2D rigidbody2D
-		{
-			get { return GetComponent<Rigidbody2D>(); }
 		}
 
 		#endregion

@@ -1,23 +1,4 @@
 // Stand-in for Unity's engine (UnityEngine): the object model base (Object: name, instance ids, null-on-destroy, Instantiate, Destroy, FindObject(s)OfType).
-//
-// Internal hooks for the other stand-ins (one assembly, so `internal` is shared):
-// - Component: `internal virtual void CopyFrom(Component source, System.Func<Object, Object> map)`
-//     Called on each component of an Instantiate clone, after every clone object and component exists.
-//     `source` is the original component (same type); `map(o)` gives the clone's counterpart of an object
-//     inside the original hierarchy (GameObject or Component), or `o` itself for anything outside it.
-//     Override it to copy an engine component's own state (call base.CopyFrom first). Engine types (namespace
-//     UnityEngine) are not field-copied by reflection; types outside it (game scripts, NGUI, ...) get their
-//     public and [SerializeField] fields copied as Unity does (delegates, interfaces, dictionaries are not).
-// - Scene (internal static class UnityEngine.Scene):
-//     `static List<T> ActiveComponents<T>() where T : Component` -> a new list of the running scene's components
-//         of type T whose GameObject is active in hierarchy (enabled is not checked), in creation order.
-//     `static void ActiveComponents<T>(List<T> result)` -> the same, filled into `result` (cleared first): no allocation.
-//     `static bool IsRunning(GameObject go)` -> go is in the running scene (not a prefab), not destroyed, active in hierarchy.
-// - GameObject: `internal bool inScene` (false for prefabs made by Engine.MakePrefab and their children).
-// - Object: `internal bool isDestroyed`.
-// - Time: `internal static double timeAsDouble` (game time, double precision).
-// - Debug.LogException(Exception) prints "Error: ..." (use it for exceptions thrown by callbacks you invoke).
-// - CustomYieldInstruction (Coroutines.cs) is an IEnumerator: `keepWaiting` is polled once a frame.
 using System;
 using System.Collections.Generic;
 
@@ -37,20 +18,10 @@ namespace UnityEngine
 			m_instanceId = s_nextInstanceId++;
 		}
 
-		internal bool isDestroyed
-		{
-			get { return m_destroyed; }
-		}
-
 		public virtual string name
 		{
 			get { return m_name; }
 			set { m_name = value; }
-		}
-
-		public int GetInstanceID()
-		{
-			return m_instanceId;
 		}
 
 		public override string ToString()
@@ -129,7 +100,6 @@ namespace UnityEngine
 
 		#region Find
 
-		// Active scene objects of that type (components: on GameObjects active in hierarchy), in creation order
 		private static List<Object> FindAll(Type type, bool firstOnly)
 		{
 			List<Object> result = new List<Object>();

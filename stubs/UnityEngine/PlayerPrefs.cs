@@ -134,17 +134,6 @@ namespace UnityEngine
 			Values[key] = value;
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			object value;
-			return Values.TryGetValue(key, out value) && value is float ? (float)value : defaultValue;
-		}
-
-		public static void SetFloat(string key, float value)
-		{
-			Values[key] = value;
-		}
-
 		public static string GetString(string key, string defaultValue = "")
 		{
 			object value;

@@ -53,12 +53,6 @@ namespace UnityEngine
 			set { m_orthographicSize = value; }
 		}
 
-		public float nearClipPlane
-		{
-			get { return m_nearClipPlane; }
-			set { m_nearClipPlane = value; }
-		}
-
 		public Rect rect
 		{
 			get { return m_rect; }
@@ -114,7 +108,6 @@ namespace UnityEngine
 				viewport.z);
 		}
 
-		// Orthographic: the ray starts on the near plane at the viewport point and looks along the camera's forward
 		public Ray ViewportPointToRay(Vector3 position)
 		{
 			Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, m_nearClipPlane));
@@ -151,12 +144,6 @@ namespace UnityEngine
 			set { m_sortingLayerName = value; }
 		}
 
-		public int sortingOrder
-		{
-			get { return m_sortingOrder; }
-			set { m_sortingOrder = value; }
-		}
-
 		// World-space axis-aligned bounds
 		public virtual Bounds bounds
 		{
@@ -184,13 +171,6 @@ namespace UnityEngine
 			set { m_sprite = value; }
 		}
 
-		public Color color
-		{
-			get { return m_color; }
-			set { m_color = value; }
-		}
-
-		// The sprite's size in world units times the lossy scale, rotated with the transform, centred on its position
 		public override Bounds bounds
 		{
 			get
@@ -224,7 +204,6 @@ namespace UnityEngine
 
 	public sealed class Sprite : Object
 	{
-		private Texture2D m_texture;
 		private Rect m_rect;
 		private float m_pixelsPerUnit;
 
@@ -235,26 +214,10 @@ namespace UnityEngine
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
 		{
 			Sprite sprite = new Sprite();
-			sprite.m_texture = texture;
 			sprite.m_rect = rect;
 			sprite.m_pixelsPerUnit = pixelsPerUnit > 0f ? pixelsPerUnit : 100f;
 			sprite.name = string.Empty;
 			return sprite;
-		}
-
-		public Texture2D texture
-		{
-			get { return m_texture; }
-		}
-
-		public Rect rect
-		{
-			get { return m_rect; }
-		}
-
-		public float pixelsPerUnit
-		{
-			get { return m_pixelsPerUnit; }
 		}
 
 		// Local bounds in world units, centred
@@ -299,12 +262,6 @@ namespace UnityEngine
 			set { m_enabled = value; }
 		}
 
-		public bool isTrigger
-		{
-			get { return m_isTrigger; }
-			set { m_isTrigger = value; }
-		}
-
 		internal override void CopyFrom(Component source, Func<Object, Object> map)
 		{
 			base.CopyFrom(source, map);
@@ -318,18 +275,6 @@ namespace UnityEngine
 	{
 		private Vector3 m_center;
 		private Vector3 m_size = Vector3.one;
-
-		public Vector3 center
-		{
-			get { return m_center; }
-			set { m_center = value; }
-		}
-
-		public Vector3 size
-		{
-			get { return m_size; }
-			set { m_size = value; }
-		}
 
 		internal override void CopyFrom(Component source, Func<Object, Object> map)
 		{

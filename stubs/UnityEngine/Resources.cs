@@ -11,17 +11,6 @@ namespace UnityEngine
 {
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject
-		{
-			return (T)CreateInstance(typeof(T));
-		}
-
-		public static ScriptableObject CreateInstance(Type type)
-		{
-			ScriptableObject instance = (ScriptableObject)Activator.CreateInstance(type, true);
-			Serializer.InitDefaults(instance);
-			return instance;
-		}
 	}
 
 	public static class Resources
@@ -101,11 +90,6 @@ namespace UnityEngine
 			return Load(path, typeof(Object));
 		}
 
-		public static T Load<T>(string path) where T : Object
-		{
-			return (T)Load(path, typeof(T));
-		}
-
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (path == null)
@@ -168,7 +152,6 @@ namespace UnityEngine
 
 		#region JSON assets
 
-		// Each JSON asset is made once; it is cached before its fields are read so assets can reference each other
 		private static Object LoadJson(string path)
 		{
 			Object asset;
@@ -269,7 +252,7 @@ namespace UnityEngine
 			switch (kind)
 			{
 				case FieldKind.Value:
-					return ReadPlainValue(json, type, context, depth);
+					return ReadPlainValue(json, type, context);
 				case FieldKind.ObjectRef:
 					if (json.ValueKind != JsonValueKind.String)
 					{
@@ -324,7 +307,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		private static object ReadPlainValue(JsonElement json, Type type, string context, int depth)
+		private static object ReadPlainValue(JsonElement json, Type type, string context)
 		{
 			try
 			{
@@ -349,36 +332,6 @@ namespace UnityEngine
 						return number;
 					return Convert.ChangeType(Math.Round(number), type, CultureInfo.InvariantCulture);
 				}
-				if (type.IsValueType && json.ValueKind == JsonValueKind.Object)
-				{
-					// structs such as Vector2, Vector3, Color, Rect: public fields or settable properties by name
-					object boxed = Activator.CreateInstance(type);
-					foreach (JsonProperty property in json.EnumerateObject())
-					{
-						FieldInfo field = type.GetField(property.Name, BindingFlags.Instance | BindingFlags.Public);
-						if (field != null)
-						{
-							Type inner;
-							FieldKind k = Serializer.KindOf(field.FieldType, out inner);
-							object v = ReadValue(property.Value, field.FieldType, k, inner, FieldKind.None, context + "." + property.Name, depth + 1);
-							if (v != null)
-								field.SetValue(boxed, v);
-							continue;
-						}
-						PropertyInfo prop = type.GetProperty(property.Name, BindingFlags.Instance | BindingFlags.Public);
-						if (prop != null && prop.CanWrite)
-						{
-							Type inner;
-							FieldKind k = Serializer.KindOf(prop.PropertyType, out inner);
-							object v = ReadValue(property.Value, prop.PropertyType, k, inner, FieldKind.None, context + "." + property.Name, depth + 1);
-							if (v != null)
-								prop.SetValue(boxed, v);
-							continue;
-						}
-						Debug.LogWarning("Resources: " + context + ": " + type.Name + " has no member " + property.Name);
-					}
-					return boxed;
-				}
 			}
 			catch (Exception e)
 			{
@@ -389,7 +342,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		// A reference by name: a prefab (or a component of the field's type on it), a registered asset, another JSON asset
 		private static Object FindReference(string name, Type type, string context)
 		{
 			GameObject prefab;

@@ -32,11 +32,6 @@ namespace UnityEngine
 			get { return (float)(s_inFixedStep ? s_fixedTime : s_time); }
 		}
 
-		internal static double timeAsDouble
-		{
-			get { return s_inFixedStep ? s_fixedTime : s_time; }
-		}
-
 		public static int frameCount
 		{
 			get { return s_frameCount; }
@@ -49,7 +44,6 @@ namespace UnityEngine
 			s_time += FRAME_TIME;
 		}
 
-		// Unity's fixed step: as many 'fixedDeltaTime' steps as fit in the game time that passed
 		internal static bool NextFixedStep()
 		{
 			if (s_fixedTime + s_fixedDeltaTime > s_time + 1e-9)
@@ -139,11 +133,6 @@ namespace UnityEngine
 			return axisName != null && s_axes.TryGetValue(axisName, out value) ? value : 0f;
 		}
 
-		public static float GetAxisRaw(string axisName)
-		{
-			return GetAxis(axisName);
-		}
-
 		internal static void KeyDown(KeyCode key)
 		{
 			if (s_held.Add(key))
@@ -156,11 +145,6 @@ namespace UnityEngine
 				s_up.Add(key);
 		}
 
-		internal static void SetAxis(string axisName, float value)
-		{
-			s_axes[axisName] = value;
-		}
-
 		internal static void EndFrame()
 		{
 			s_down.Clear();
@@ -171,7 +155,6 @@ namespace UnityEngine
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork
 	}
 
@@ -288,11 +271,6 @@ namespace UnityEngine
 		{
 			return min + (float)s_random.NextDouble() * (max - min);
 		}
-
-		public static float value
-		{
-			get { return (float)s_random.NextDouble(); }
-		}
 	}
 
 	public static class Debug
@@ -343,26 +321,6 @@ namespace UnityEngine
 			s_names[10] = "Girls";
 			s_names[11] = "Player";
 			s_names[12] = "PlayerAttach";
-		}
-
-		private int m_mask;
-
-		public int value
-		{
-			get { return m_mask; }
-			set { m_mask = value; }
-		}
-
-		public static implicit operator int(LayerMask mask)
-		{
-			return mask.m_mask;
-		}
-
-		public static implicit operator LayerMask(int intVal)
-		{
-			LayerMask mask = new LayerMask();
-			mask.m_mask = intVal;
-			return mask;
 		}
 
 		public static int NameToLayer(string layerName)

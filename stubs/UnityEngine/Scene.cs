@@ -7,7 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	// Messages a MonoBehaviour type answers, found once per type (most derived declaration only, private included)
 	internal sealed class BehaviourInfo
 	{
 		internal delegate object Invoker(MonoBehaviour target, object arg);
@@ -339,7 +338,6 @@ namespace UnityEngine
 				DoAwake(mb);
 		}
 
-		// Awake (and OnEnable) every not yet awoken behaviour of an active scene hierarchy (Instantiate, entering the scene)
 		internal static void AwakeHierarchy(GameObject go)
 		{
 			if (!s_loaded || !go.m_inScene || !go.m_activeInHierarchy || go.m_destroyed)

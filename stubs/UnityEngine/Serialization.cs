@@ -30,7 +30,6 @@ namespace UnityEngine
 		private static readonly Dictionary<Type, SerializedField[]> s_plans = new Dictionary<Type, SerializedField[]>();
 		private static readonly Dictionary<Type, Dictionary<string, SerializedField>> s_byName = new Dictionary<Type, Dictionary<string, SerializedField>>();
 
-		// Engine classes keep their own state (Component.CopyFrom); their fields are never copied by reflection
 		internal static bool IsEngineType(Type t)
 		{
 			return t.Assembly == typeof(Object).Assembly && t.Namespace == "UnityEngine";
@@ -176,7 +175,6 @@ namespace UnityEngine
 
 		#region Defaults
 
-		// Unity's serializer never leaves a serialized array, list, string or [Serializable] class field null
 		internal static void InitDefaults(object target, int depth = 0)
 		{
 			Type type = target.GetType();

@@ -1,11 +1,10 @@
 // Stand-in for Unity's engine (UnityEngine): Transform (hierarchy, local and world position, rotation, scale, matrices, Find).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Vector3 m_localPosition = Vector3.zero;
 		internal Quaternion m_localRotation = Quaternion.identity;
@@ -126,12 +125,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 lossyScale
 		{
 			get
@@ -167,11 +160,6 @@ namespace UnityEngine
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			return localToWorldMatrix.MultiplyPoint3x4(point);
-		}
-
-		public Vector3 InverseTransformPoint(Vector3 point)
-		{
-			return worldToLocalMatrix.MultiplyPoint3x4(point);
 		}
 
 		#endregion
@@ -278,11 +266,6 @@ namespace UnityEngine
 				current = next;
 			}
 			return current;
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return m_children.ToArray().GetEnumerator();
 		}
 
 		#endregion

@@ -45,11 +45,6 @@ namespace UnityEngine
 			m_className = className;
 		}
 
-		internal string className
-		{
-			get { return m_className; }
-		}
-
 		#region Public
 		public T GetStatic<T>(string fieldName)
 		{

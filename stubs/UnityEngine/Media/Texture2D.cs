@@ -31,16 +31,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int width
-		{
-			get { return m_width; }
-		}
-
-		public int height
-		{
-			get { return m_height; }
-		}
-
 		// PNG: 8-bit RGBA, no interlace, rows from the top down
 		public byte[] EncodeToPNG()
 		{

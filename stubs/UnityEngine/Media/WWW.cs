@@ -11,7 +11,6 @@ namespace UnityEngine
 	{
 		private sealed class Result
 		{
-			internal string text;
 			internal string error;
 			internal string status;
 		}
@@ -39,11 +38,6 @@ namespace UnityEngine
 		}
 
 		#region Public
-		public bool isDone
-		{
-			get { return Finished() != null; }
-		}
-
 		// null on success; the failure's message, or the HTTP status when it is not 2xx
 		public string error
 		{
@@ -54,19 +48,9 @@ namespace UnityEngine
 			}
 		}
 
-		// the response body
-		public string text
-		{
-			get
-			{
-				Result result = Finished();
-				return result != null && result.text != null ? result.text : string.Empty;
-			}
-		}
-
 		public override bool keepWaiting
 		{
-			get { return !isDone; }
+			get { return Finished() == null; }
 		}
 		#endregion
 
@@ -100,7 +84,6 @@ namespace UnityEngine
 			{
 				using (HttpResponseMessage response = await s_client.PostAsync(url, content).ConfigureAwait(false))
 				{
-					result.text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 					result.status = (int)response.StatusCode + " " + response.ReasonPhrase;
 					if (!response.IsSuccessStatusCode)
 					{
