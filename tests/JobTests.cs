@@ -1,4 +1,6 @@
+using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
@@ -122,5 +124,73 @@ public class JobTests
 		Assert.Contains("[GA] design Setting:Audio:Off", o);
 		InOrder(o, "SOUND: OFF | MUSIC: OFF", "screen CreditsScreen:", "[UniRate]", "message: No purchases to restore.",
 			"screen SettingsScreen:", "screen StartScreen: START GAME | SETTINGS");
+	}
+
+	[Fact]
+	public void RestoreFindsNothingOwnedOrTheCouchTheTestPaidFor()
+	{
+		string restore = Menu + "press RightArrow\npress Return\nwait 1\npress LeftArrow\npress LeftArrow\npress LeftArrow\npress Return\nwait 1\nshow\n";
+		Assert.Contains("message: No purchases to restore.", Play(restore));
+		string o = Game.RunInContext(Game.NewDataFolder(), restore + "wait 3\npress RightArrow\npress RightArrow\npress Return\nwait 1\npress LeftArrow\npress Return\nwait 1\npress LeftArrow\nshow\n", stubs => Game.MarkPaid(stubs, SuperCouch));
+		InOrder(o, "message: Purchases restored: Super Couch Unlimited Retries", "Press O To Start With Super Couch  [selected: Super Couch]");
+	}
+
+	[Fact]
+	public void CongratsAtTheThresholdLeadsToTheFollowbackFormKeptUntilItsPostSucceeds()
+	{
+		string data = Game.NewDataFolder();
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/form/";
+		probe.Stop();
+		string o = Game.Run(data, Run + "wait 370\nhold Space 0.1\nwait 4\nshow\npress Return\nwait 1\ntype @couchfan\npress Return\nwait 1\nsleep 1\nwait 0.1\nshow\n", "--infinite", "--followback-url", url);
+		InOrder(o, "screen CongratsScreen: 01", "[WWW] POST " + url + " handle=%40couchfan&score=1", "screen ResultsScreen: 01");
+		using (HttpListener listener = new HttpListener())
+		{
+			listener.Prefixes.Add(url);
+			listener.Start();
+			Task<string> received = Task.Run(() =>
+			{
+				HttpListenerContext context = listener.GetContext();
+				string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+				context.Response.Close();
+				return body;
+			});
+			Game.Run(data, "wait 1\nsleep 1\nwait 0.1\n", "--followback-url", url);
+			Assert.True(received.Wait(5000));
+			Assert.StartsWith("handle=%40couchfan&score=1", received.Result);
+		}
+		Assert.DoesNotContain("[WWW]", Game.Run(data, "wait 1\n", "--followback-url", url));
+	}
+
+	[Fact]
+	public void TheScoreCapBringsThePartyBusAndTheKillScreenThenTheResults()
+	{
+		string o = Play(Run + "wait 1040\nshow\npress Return\nwait 1\npress RightArrow\npress Return\nwait 8\npress RightArrow\npress RightArrow\npress Return\nwait 2\nshow\n", "--infinite");
+		InOrder(o, "screen KillScreen: 0999913 | SHARE | CLOSE", "[Share] subject: I DID IT!", "broke the game!", "screen ResultsScreen: 0999913 | BEST: 0999913");
+	}
+
+	[Fact]
+	public void ShareSendsTheSavedImageAndTheMessage()
+	{
+		string data = Game.NewDataFolder();
+		string o = Game.Run(data, Over + "press RightArrow\npress Return\nwait 1\n");
+		string image = Path.Combine(data, "ShareImage.png");
+		InOrder(o, "[Share] action: android.intent.action.SEND", "[Share] type: image/*", "[Share] subject: Ouch! Couch Rocks!",
+			"[Share] text: 1 fans flew off my #OuchCouch with 29 points!", "[Share] stream: " + image);
+		Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(image)[0..4]);
+	}
+
+	[Fact]
+	public void AnalyticsSendTheFunnelOfARunInOrder()
+	{
+		InOrder(Play(Over), "[GA] design Funnel:Launch", "[GA] design Funnel:MainMenu", "[GA] design Funnel:CouchSelect",
+			"[GA] design Funnel:GameStart:Normal:BIG_RED", "[GA] design Funnel:GameComplete:Normal", "[GA] design Game:Score 29");
+	}
+
+	[Fact]
+	public void TheLeaderboardGetsTheScoreAtGameOverAndShowsIt()
+	{
+		InOrder(Play(Over + "press RightArrow\npress RightArrow\npress Return\nwait 1\n"), "[PlayGames] score 29 posted", "[PlayGames]   1. Player 29");
 	}
 }

@@ -7,7 +7,6 @@ namespace Holoville.HOTween
 	{
 		private const float BACK_OVERSHOOT = 1.70158f;
 
-		// Returns the part of the way from start to end (may overshoot for back and elastic).
 		internal static float Evaluate(EaseType ease, float t, float duration, float amplitude, float period)
 		{
 			if (t <= 0f)

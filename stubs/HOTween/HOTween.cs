@@ -34,7 +34,6 @@ namespace Holoville.HOTween
 			return tweener;
 		}
 
-		// kills every tweener of that target, also those in sequences; returns how many
 		public static int Kill(object target)
 		{
 			List<Tweener> tweeners = GetTweenersByTarget(target, true);
@@ -55,7 +54,6 @@ namespace Holoville.HOTween
 			return 1;
 		}
 
-		// true while a playing tweener (or one in a playing sequence) animates the target
 		public static bool IsTweening(object target)
 		{
 			foreach (Tweener tweener in GetTweenersByTarget(target, true))

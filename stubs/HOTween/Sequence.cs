@@ -35,13 +35,11 @@ namespace Holoville.HOTween
 		// -1: endless
 		public int loops
 		{
-			get { return m_loops; }
 			set { m_loops = value; }
 		}
 
 		public LoopType loopType
 		{
-			get { return m_loopType; }
 			set { m_loopType = value; }
 		}
 
@@ -218,7 +216,6 @@ namespace Holoville.HOTween
 		{
 			bool forward = to >= from;
 			List<Item> ordered = new List<Item>(m_items);
-			// stable sort by time, latest last going forward, earliest last going backward
 			List<KeyValuePair<int, Item>> indexed = new List<KeyValuePair<int, Item>>();
 			for (int i = 0; i < ordered.Count; i++)
 			{

@@ -3,7 +3,6 @@ namespace Holoville.HOTween
 {
 	public abstract class TweenComponent
 	{
-		// time slack (seconds): frame times summed in floats reach an end a hair late
 		internal const float EPSILON = 0.0001f;
 
 		internal bool m_killed;

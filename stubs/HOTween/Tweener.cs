@@ -55,7 +55,6 @@ namespace Holoville.HOTween
 				m_properties[i] = new TweenProperty(target, props[i].name, props[i].value, props[i].relative);
 			}
 
-			// a From tween jumps to its start values at once, its end values are the current ones
 			if (m_isFrom)
 			{
 				foreach (TweenProperty property in m_properties)

@@ -3,11 +3,8 @@ using UnityEngine;
 
 public class UITexture : UIWidget
 {
-	[SerializeField] private Rect m_uvRect = new Rect(0f, 0f, 1f, 1f);
-
 	public Rect uvRect
 	{
-		get { return m_uvRect; }
-		set { m_uvRect = value; }
+		set { }
 	}
 }

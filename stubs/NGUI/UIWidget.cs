@@ -4,7 +4,6 @@ using UnityEngine;
 
 public class UIWidget : MonoBehaviour
 {
-	// an anchor of one side: the offset in pixels from the point it is anchored to
 	[Serializable]
 	public class AnchorPoint
 	{
@@ -16,19 +15,14 @@ public class UIWidget : MonoBehaviour
 	public AnchorPoint topAnchor = new AnchorPoint();
 	public AnchorPoint bottomAnchor = new AnchorPoint();
 
-	[SerializeField] private int m_width = 100;
-	[SerializeField] private int m_height = 100;
-
 	public int width
 	{
-		get { return m_width; }
-		set { m_width = Math.Max(0, value); }
+		set { }
 	}
 
 	public int height
 	{
-		get { return m_height; }
-		set { m_height = Math.Max(0, value); }
+		set { }
 	}
 
 	public void SetDimensions(int w, int h)

@@ -27,7 +27,6 @@ namespace UnityEngine
 			set { m_isTrigger = value; }
 		}
 
-		// The world-space axis-aligned box of the collider; a bare Collider2D is a point
 		internal virtual void GetWorldBox(out float minX, out float minY, out float maxX, out float maxY)
 		{
 			Vector3 p = transform.position;
@@ -49,13 +48,11 @@ namespace UnityEngine
 
 		public Vector2 size
 		{
-			get { return m_size; }
 			set { m_size = value; }
 		}
 
 		public Vector2 offset
 		{
-			get { return m_offset; }
 			set { m_offset = value; }
 		}
 

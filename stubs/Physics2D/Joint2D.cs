@@ -13,7 +13,6 @@ namespace UnityEngine
 			set { m_connectedBody = value; }
 		}
 
-		// Moves the joint's (dynamic) body so the joint holds; called by Physics2D.Simulate
 		internal virtual void Solve(Rigidbody2D body)
 		{
 		}
@@ -35,14 +34,12 @@ namespace UnityEngine
 		// In the joint's own local space
 		public Vector2 anchor
 		{
-			get { return m_anchor; }
 			set { m_anchor = value; }
 		}
 
 		// In the connected body's local space
 		public Vector2 connectedAnchor
 		{
-			get { return m_connectedAnchor; }
 			set { m_connectedAnchor = value; }
 		}
 

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public static class Physics2D
 	{
-		// Contacts within this distance count as touching (Unity's default contact offset)
 		private const float CONTACT_OFFSET = 0.01f;
 
 		private static Vector2 s_gravity = new Vector2(0f, -9.81f);
@@ -52,7 +51,6 @@ namespace UnityEngine
 		private static readonly List<Message> s_messages = new List<Message>();
 		private static Message[] s_dispatching = new Message[64];
 
-		// This step's live colliders, sorted by their left edge, and live bodies and joints
 		private static Collider2D[] s_entries = new Collider2D[256];
 		private static float[] s_keys = new float[256];
 		private static int s_entryCount;
@@ -105,7 +103,6 @@ namespace UnityEngine
 			return best;
 		}
 
-		// Narrows [t0, t1] to where origin + t * delta lies within [min, max] on one axis
 		private static bool Clip(float origin, float delta, float min, float max, ref float t0, ref float t1)
 		{
 			if (delta == 0f)

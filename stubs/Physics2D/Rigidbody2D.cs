@@ -18,7 +18,6 @@ namespace UnityEngine
 		internal int m_step;
 		internal Collider2D m_firstCollider;
 
-		// Half extents of the body's colliders at the last step, for its rotational inertia
 		internal float m_extentX = 0.5f;
 		internal float m_extentY = 0.5f;
 
@@ -31,7 +30,6 @@ namespace UnityEngine
 		// Degrees per second, as in Unity
 		public float angularVelocity
 		{
-			get { return m_angularVelocity; }
 			set { m_angularVelocity = value; }
 		}
 
@@ -44,7 +42,6 @@ namespace UnityEngine
 		public float mass
 		{
 			get { return m_mass; }
-			set { m_mass = value > 0.0001f ? value : 0.0001f; }
 		}
 
 		public bool isKinematic

@@ -5,7 +5,6 @@ namespace UnityStub
 {
 	public static class Engine
 	{
-		// Application.persistentDataPath; PlayerPrefs.json lives there, loaded at first use
 		public static void SetDataPath(string dir)
 		{
 			Application.persistentDataPath = dir;

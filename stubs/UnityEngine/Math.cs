@@ -122,15 +122,9 @@ namespace UnityEngine
 				double m11 = 1.0 - 2.0 * (x * x + z * z);
 				double ex, ey, ez;
 				double s = -m12;
-				if (s >= 0.999999)
+				if (Math.Abs(s) >= 0.999999)
 				{
-					ex = Math.PI / 2;
-					ey = Math.Atan2(-(2.0 * (x * z - w * y)), 1.0 - 2.0 * (y * y + z * z));
-					ez = 0;
-				}
-				else if (s <= -0.999999)
-				{
-					ex = -Math.PI / 2;
+					ex = s > 0 ? Math.PI / 2 : -Math.PI / 2;
 					ey = Math.Atan2(-(2.0 * (x * z - w * y)), 1.0 - 2.0 * (y * y + z * z));
 					ez = 0;
 				}
@@ -141,10 +135,6 @@ namespace UnityEngine
 					ez = Math.Atan2(m10, m11);
 				}
 				return new Vector3(NormalizeAngle(ex), NormalizeAngle(ey), NormalizeAngle(ez));
-			}
-			set
-			{
-				this = Euler(value);
 			}
 		}
 
@@ -316,9 +306,9 @@ namespace UnityEngine
 			m_extents = size * 0.5f;
 		}
 
-		public Vector3 center { get { return m_center; } set { m_center = value; } }
-		public Vector3 extents { get { return m_extents; } set { m_extents = value; } }
-		public Vector3 size { get { return m_extents * 2f; } set { m_extents = value * 0.5f; } }
+		public Vector3 center { get { return m_center; } }
+		public Vector3 extents { get { return m_extents; } }
+		public Vector3 size { get { return m_extents * 2f; } }
 		public Vector3 min { get { return m_center - m_extents; } }
 		public Vector3 max { get { return m_center + m_extents; } }
 
@@ -363,10 +353,10 @@ namespace UnityEngine
 			m_height = height;
 		}
 
-		public float x { get { return m_x; } set { m_x = value; } }
-		public float y { get { return m_y; } set { m_y = value; } }
-		public float width { get { return m_width; } set { m_width = value; } }
-		public float height { get { return m_height; } set { m_height = value; } }
+		public float x { get { return m_x; } }
+		public float y { get { return m_y; } }
+		public float width { get { return m_width; } }
+		public float height { get { return m_height; } }
 
 		public override string ToString()
 		{
@@ -383,7 +373,7 @@ namespace UnityEngine
 			m_origin = origin;
 		}
 
-		public Vector3 origin { get { return m_origin; } set { m_origin = value; } }
+		public Vector3 origin { get { return m_origin; } }
 	}
 
 	public struct Color

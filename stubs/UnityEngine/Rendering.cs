@@ -43,20 +43,17 @@ namespace UnityEngine
 
 		public bool orthographic
 		{
-			get { return m_orthographic; }
 			set { m_orthographic = value; }
 		}
 
 		public float orthographicSize
 		{
-			get { return m_orthographicSize; }
 			set { m_orthographicSize = value; }
 		}
 
 		public Rect rect
 		{
 			get { return m_rect; }
-			set { m_rect = value; }
 		}
 
 		private float pixelWidth
@@ -140,7 +137,6 @@ namespace UnityEngine
 
 		public string sortingLayerName
 		{
-			get { return m_sortingLayerName; }
 			set { m_sortingLayerName = value; }
 		}
 
@@ -258,7 +254,6 @@ namespace UnityEngine
 
 		public bool enabled
 		{
-			get { return m_enabled; }
 			set { m_enabled = value; }
 		}
 

@@ -110,7 +110,6 @@ namespace UnityEngine
 		private static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
 		private static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
 		private static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
-		private static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
 
 		public static bool GetKey(KeyCode key)
 		{
@@ -129,8 +128,7 @@ namespace UnityEngine
 
 		public static float GetAxis(string axisName)
 		{
-			float value;
-			return axisName != null && s_axes.TryGetValue(axisName, out value) ? value : 0f;
+			return 0f;
 		}
 
 		internal static void KeyDown(KeyCode key)
@@ -162,7 +160,6 @@ namespace UnityEngine
 	{
 		private static string s_persistentDataPath;
 		private static NetworkReachability s_reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		private static int s_targetFrameRate = -1;
 
 		// This is a player, never the editor
 		public static bool isEditor
@@ -201,8 +198,7 @@ namespace UnityEngine
 
 		public static int targetFrameRate
 		{
-			get { return s_targetFrameRate; }
-			set { s_targetFrameRate = value; }
+			set { }
 		}
 	}
 
@@ -211,7 +207,6 @@ namespace UnityEngine
 		private static int s_width = 1280;
 		private static int s_height = 720;
 		private static bool s_fullScreen = true;
-		private static int s_sleepTimeout = SleepTimeout.SystemSetting;
 
 		public static int width
 		{
@@ -231,8 +226,7 @@ namespace UnityEngine
 
 		public static int sleepTimeout
 		{
-			get { return s_sleepTimeout; }
-			set { s_sleepTimeout = value; }
+			set { }
 		}
 
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate = 0)
@@ -246,7 +240,6 @@ namespace UnityEngine
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public static class Random
@@ -279,20 +272,19 @@ namespace UnityEngine
 
 		public static void Log(object message)
 		{
-			Console.WriteLine(message == null ? "Null" : message.ToString());
+			Console.WriteLine(message ?? "Null");
 		}
 
 		public static void LogWarning(object message)
 		{
-			Console.WriteLine("Warning: " + (message == null ? "Null" : message.ToString()));
+			Log("Warning: " + (message ?? "Null"));
 		}
 
 		public static void LogError(object message)
 		{
-			Console.WriteLine("Error: " + (message == null ? "Null" : message.ToString()));
+			Log("Error: " + (message ?? "Null"));
 		}
 
-		// Full report the first time; the same exception from the same place again is one line
 		public static void LogException(Exception exception)
 		{
 			string trace = exception.StackTrace ?? "";

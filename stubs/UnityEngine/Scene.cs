@@ -202,12 +202,7 @@ namespace UnityEngine
 				{
 					foreach (Component c in go.m_components)
 					{
-						MonoBehaviour mb = c as MonoBehaviour;
-						if (mb != null)
-						{
-							DoDisable(mb);
-							StopCoroutines(mb);
-						}
+						Stop(c as MonoBehaviour);
 						UnregisterComponent(c);
 					}
 					UnregisterObject(go);
@@ -381,12 +376,16 @@ namespace UnityEngine
 			List<Component> components = go.m_components;
 			for (int i = 0; i < components.Count; i++)
 			{
-				MonoBehaviour mb = components[i] as MonoBehaviour;
-				if (mb == null)
-					continue;
-				DoDisable(mb);
-				StopCoroutines(mb);
+				Stop(components[i] as MonoBehaviour);
 			}
+		}
+
+		private static void Stop(MonoBehaviour mb)
+		{
+			if (mb == null)
+				return;
+			DoDisable(mb);
+			StopCoroutines(mb);
 		}
 
 		internal static void OnBehaviourEnabledChanged(MonoBehaviour mb)
@@ -422,21 +421,21 @@ namespace UnityEngine
 
 		internal static void ApplicationPause(bool paused)
 		{
-			MonoBehaviour[] all = s_behaviours.ToArray();
-			foreach (MonoBehaviour mb in all)
-			{
-				if (mb.m_info.OnApplicationPause != null && mb.m_awoken && !mb.m_destroyed && mb.m_gameObject.m_activeInHierarchy)
-					Call(mb, mb.m_info.OnApplicationPause, paused);
-			}
+			Broadcast(false, paused);
 		}
 
 		internal static void ApplicationQuit()
 		{
-			MonoBehaviour[] all = s_behaviours.ToArray();
-			foreach (MonoBehaviour mb in all)
+			Broadcast(true, null);
+		}
+
+		private static void Broadcast(bool quit, object arg)
+		{
+			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 			{
-				if (mb.m_info.OnApplicationQuit != null && mb.m_awoken && !mb.m_destroyed && mb.m_gameObject.m_activeInHierarchy)
-					Call(mb, mb.m_info.OnApplicationQuit, null);
+				BehaviourInfo.Invoker invoker = quit ? mb.m_info.OnApplicationQuit : mb.m_info.OnApplicationPause;
+				if (invoker != null && mb.m_awoken && !mb.m_destroyed && mb.m_gameObject.m_activeInHierarchy)
+					Call(mb, invoker, arg);
 			}
 		}
 
@@ -663,13 +662,9 @@ namespace UnityEngine
 			if (c != null)
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb != null)
-				{
-					DoDisable(mb);
-					StopCoroutines(mb);
-					if (mb.m_awoken && mb.m_info.OnDestroy != null)
-						Call(mb, mb.m_info.OnDestroy, null);
-				}
+				Stop(mb);
+				if (mb != null && mb.m_awoken && mb.m_info.OnDestroy != null)
+					Call(mb, mb.m_info.OnDestroy, null);
 				c.m_destroyed = true;
 				if (c.m_gameObject != null)
 					c.m_gameObject.m_components.Remove(c);
@@ -683,12 +678,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in go.m_components.ToArray())
 			{
-				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb != null)
-				{
-					DoDisable(mb);
-					StopCoroutines(mb);
-				}
+				Stop(c as MonoBehaviour);
 			}
 			foreach (Transform child in go.m_transform.m_children.ToArray())
 				DisableTree(child.m_gameObject);

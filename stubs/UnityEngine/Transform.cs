@@ -168,7 +168,6 @@ namespace UnityEngine
 
 		public Transform parent
 		{
-			get { return m_parent; }
 			set { SetParent(value, true); }
 		}
 

@@ -21,7 +21,6 @@ namespace UnityEngine
 		private const string EXTRA_TITLE = "android.intent.extra.TITLE";
 
 		private string m_className;
-		private bool m_disposed;
 		// a Uri's text
 		private string m_text;
 		// an Intent's action, type, package and extras
@@ -30,16 +29,11 @@ namespace UnityEngine
 		private string m_package;
 		private Dictionary<string, object> m_extras = new Dictionary<string, object>();
 
-		public AndroidJavaObject(string className, params object[] args)
+		public AndroidJavaObject(string className)
 		{
-			if (className != INTENT_CLASS || (args != null && args.Length > 0))
-			{
-				throw new InvalidOperationException("java.lang.NoSuchMethodError: no constructor " + className + "(" + ArgsText(args) + ")");
-			}
 			m_className = className;
 		}
 
-		// a class reference (AndroidJavaClass) or an object the simulated Java side hands out
 		internal AndroidJavaObject(string className, bool isClassReference)
 		{
 			m_className = className;
@@ -48,7 +42,6 @@ namespace UnityEngine
 		#region Public
 		public T GetStatic<T>(string fieldName)
 		{
-			CheckDisposed();
 			object value;
 			if (m_className == INTENT_CLASS && fieldName == "ACTION_SEND")
 			{
@@ -74,12 +67,11 @@ namespace UnityEngine
 			{
 				throw new InvalidOperationException("java.lang.NoSuchFieldError: " + m_className + "." + fieldName);
 			}
-			return Convert<T>(value, fieldName);
+			return Convert<T>(value);
 		}
 
 		public T CallStatic<T>(string methodName, params object[] args)
 		{
-			CheckDisposed();
 			object result;
 			if (m_className == URI_CLASS && methodName == "parse" && HasArgs(args, typeof(string)))
 			{
@@ -99,7 +91,7 @@ namespace UnityEngine
 			{
 				throw NoSuchMethod("static " + methodName, args);
 			}
-			return Convert<T>(result, methodName);
+			return Convert<T>(result);
 		}
 
 		public void Call(string methodName, params object[] args)
@@ -109,18 +101,16 @@ namespace UnityEngine
 
 		public T Call<T>(string methodName, params object[] args)
 		{
-			return Convert<T>(Invoke(methodName, args), methodName);
+			return Convert<T>(Invoke(methodName, args));
 		}
 
 		public void Dispose()
 		{
-			m_disposed = true;
 		}
 		#endregion
 
 		private object Invoke(string methodName, object[] args)
 		{
-			CheckDisposed();
 			if (methodName == "toString" && HasArgs(args))
 			{
 				return JavaString();
@@ -160,7 +150,6 @@ namespace UnityEngine
 			throw NoSuchMethod(methodName, args);
 		}
 
-		// the share sheet: the intent it gets (through a chooser) printed, a line a part
 		private static void StartActivity(AndroidJavaObject intent)
 		{
 			object inner;
@@ -200,23 +189,7 @@ namespace UnityEngine
 
 		private string JavaString()
 		{
-			if (m_className == URI_CLASS)
-			{
-				return m_text;
-			}
-			if (m_className == INTENT_CLASS)
-			{
-				return "Intent { act=" + m_action + " typ=" + m_type + " pkg=" + m_package + " }";
-			}
-			return m_className + "@" + GetHashCode().ToString("x");
-		}
-
-		private void CheckDisposed()
-		{
-			if (m_disposed)
-			{
-				throw new ObjectDisposedException(m_className);
-			}
+			return m_text;
 		}
 
 		private static bool HasArgs(object[] args, params Type[] types)
@@ -255,17 +228,9 @@ namespace UnityEngine
 			return string.Join(", ", names);
 		}
 
-		private static T Convert<T>(object value, string member)
+		private static T Convert<T>(object value)
 		{
-			if (value == null)
-			{
-				return default(T);
-			}
-			if (value is T)
-			{
-				return (T)value;
-			}
-			throw new InvalidCastException("java member " + member + " gives " + value.GetType().Name + ", not " + typeof(T).Name);
+			return value == null ? default(T) : (T)value;
 		}
 	}
 }

@@ -15,26 +15,22 @@ namespace UnityEngine
 
 		public AudioClip clip
 		{
-			get { return m_clip; }
 			set { m_clip = value; }
 		}
 
 		// 0..1
 		public float volume
 		{
-			get { return m_volume; }
 			set { m_volume = Mathf.Clamp01(value); }
 		}
 
 		public bool loop
 		{
-			get { return m_loop; }
 			set { m_loop = value; }
 		}
 
 		public bool playOnAwake
 		{
-			get { return m_playOnAwake; }
 			set { m_playOnAwake = value; }
 		}
 

@@ -38,7 +38,6 @@ namespace UnityEngine
 		}
 
 		#region Public
-		// null on success; the failure's message, or the HTTP status when it is not 2xx
 		public string error
 		{
 			get
