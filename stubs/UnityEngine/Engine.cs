@@ -74,6 +74,11 @@ namespace UnityStub
 			Input.KeyUp(k);
 		}
 
+		public static void SetAxis(string axisName, float value)
+		{
+			Input.SetAxis(axisName, value);
+		}
+
 		public static void SetReachability(NetworkReachability r)
 		{
 			Application.internetReachability = r;

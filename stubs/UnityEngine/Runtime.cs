@@ -126,9 +126,17 @@ namespace UnityEngine
 			return s_up.Contains(key);
 		}
 
+		private static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
+
 		public static float GetAxis(string axisName)
 		{
-			return 0f;
+			float value;
+			return s_axes.TryGetValue(axisName, out value) ? value : 0f;
+		}
+
+		internal static void SetAxis(string axisName, float value)
+		{
+			s_axes[axisName] = value;
 		}
 
 		internal static void KeyDown(KeyCode key)
