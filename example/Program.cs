@@ -79,7 +79,6 @@ public static class Program
 		}
 
 		Engine.LoadScene();
-		m_scene.AfterLoad();
 
 		string line;
 		while (!m_quit && (line = Console.In.ReadLine()) != null)

@@ -136,7 +136,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void CongratsAtTheThresholdLeadsToTheFollowbackFormKeptUntilItsPostSucceeds()
+	public async Task CongratsAtTheThresholdLeadsToTheFollowbackFormKeptUntilItsPostSucceeds()
 	{
 		string data = Game.NewDataFolder();
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -157,8 +157,8 @@ public class JobTests
 				return body;
 			});
 			Game.Run(data, "wait 1\nsleep 1\nwait 0.1\n", "--followback-url", url);
-			Assert.True(received.Wait(5000));
-			Assert.StartsWith("handle=%40couchfan&score=1", received.Result);
+			Assert.Same(received, await Task.WhenAny(received, Task.Delay(5000)));
+			Assert.StartsWith("handle=%40couchfan&score=1", await received);
 		}
 		Assert.DoesNotContain("[WWW]", Game.Run(data, "wait 1\n", "--followback-url", url));
 	}

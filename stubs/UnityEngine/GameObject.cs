@@ -81,26 +81,31 @@ namespace UnityEngine
 			RefreshActive();
 		}
 
+		// The whole hierarchy takes its new state first, then its behaviours hear of it (an Awake sees its active children)
 		internal void RefreshActive()
+		{
+			List<GameObject> changed = new List<GameObject>();
+			MarkActive(changed);
+			foreach (GameObject go in changed)
+			{
+				if (go.m_activeInHierarchy)
+					Scene.OnObjectActivated(go);
+				else
+					Scene.OnObjectDeactivated(go);
+			}
+		}
+
+		private void MarkActive(List<GameObject> changed)
 		{
 			Transform parent = m_transform.m_parent;
 			bool now = m_activeSelf && (parent == null || parent.m_gameObject.m_activeInHierarchy);
 			if (now == m_activeInHierarchy)
 				return;
 			m_activeInHierarchy = now;
-			if (now)
-				Scene.OnObjectActivated(this);
-			else
-				Scene.OnObjectDeactivated(this);
-
-			List<Transform> children = m_transform.m_children;
-			if (children.Count == 0)
-				return;
-			Transform[] snapshot = children.ToArray();
-			foreach (Transform child in snapshot)
+			changed.Add(this);
+			foreach (Transform child in m_transform.m_children)
 			{
-				if (child.m_parent == m_transform)
-					child.m_gameObject.RefreshActive();
+				child.m_gameObject.MarkActive(changed);
 			}
 		}
 
