@@ -71,11 +71,5 @@ public class CouchBuyContainer : MonoBehaviour
 			Selected(this);
 	}
 
-	void OnMouseUpAsButton()
-	{
-		if (Selected != null)
-			Selected(this);
-	}
-
 	#endregion
 }

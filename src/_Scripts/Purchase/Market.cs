@@ -54,30 +54,19 @@ public class Market : IMarket
 
 	private void HandleProductsListed(string[] productIDs)
 	{
-		m_hasStoreProducts = (productIDs != null && productIDs.Length > 0);
-		Debug.Log("[Market] Store products listed: " + (productIDs != null ? productIDs.Length : 0));
+		m_hasStoreProducts = productIDs.Length > 0;
+		Debug.Log("[Market] Store products listed: " + productIDs.Length);
 	}
 
 	private void HandlePurchaseSucceeded(string productID)
 	{
 		CouchPurchaseData purchaseData = PurchaseManager.Instance.PendingPurchaseData;
+		Debug.Log("[Market] Purchase successful: " + productID);
 
-		if (purchaseData == null)
-			purchaseData = FindPurchaseData(productID);
-
-		if (purchaseData != null)
-		{
-			Debug.Log("[Market] Purchase successful: " + productID);
-
-			purchaseData.HandlePurchaseSuccessful();
-			PurchaseManager.Instance.SavePurchaseLocally(purchaseData.productID);
-			PurchaseManager.Instance.CheckForUnlimitedRetryUnlock(purchaseData);
-			PurchaseManager.Instance.DispatchPurchaseAnalytics(purchaseData.productID, purchaseData.price);
-		}
-		else
-		{
-			Debug.LogError("[Market] Purchased an unknown product: " + productID);
-		}
+		purchaseData.HandlePurchaseSuccessful();
+		PurchaseManager.Instance.SavePurchaseLocally(purchaseData.productID);
+		PurchaseManager.Instance.CheckForUnlimitedRetryUnlock(purchaseData);
+		PurchaseManager.Instance.DispatchPurchaseAnalytics(purchaseData.productID, purchaseData.price);
 
 		PurchaseManager.Instance.ClearPendingPurchaseData();
 		MessageManager.Instance.ClearMessages();
@@ -89,7 +78,7 @@ public class Market : IMarket
 
 		CouchPurchaseData purchaseData = PurchaseManager.Instance.PendingPurchaseData;
 
-		if (purchaseData != null && purchaseData.PurchaseFail != null)
+		if (purchaseData.PurchaseFail != null)
 			purchaseData.PurchaseFail();
 
 		MessageManager.Instance.TimedMessage("Purchase failed!\nPlease try again later.", 2f);
@@ -108,19 +97,16 @@ public class Market : IMarket
 				unpurchased.Add(purchaseData);
 		}
 
-		if (productIDs != null)
+		foreach (string productID in productIDs)
 		{
-			foreach (string productID in productIDs)
-			{
-				CouchPurchaseData purchaseData = FindPurchaseData(productID);
+			CouchPurchaseData purchaseData = FindPurchaseData(productID);
 
-				if (purchaseData == null || purchaseData.isPurchased)
-					continue;
+			if (purchaseData == null || purchaseData.isPurchased)
+				continue;
 
-				purchaseData.HandlePurchaseSuccessful();
-				PurchaseManager.Instance.SavePurchaseLocally(purchaseData.productID);
-				PurchaseManager.Instance.CheckForUnlimitedRetryUnlock(purchaseData);
-			}
+			purchaseData.HandlePurchaseSuccessful();
+			PurchaseManager.Instance.SavePurchaseLocally(purchaseData.productID);
+			PurchaseManager.Instance.CheckForUnlimitedRetryUnlock(purchaseData);
 		}
 
 		// what was unlocked: the owned products, and the unlimited retries a couch brings
@@ -141,8 +127,7 @@ public class Market : IMarket
 
 		Debug.Log("[Market] Restore finished: " + restoredNames.Count + " restored");
 
-		if (CouchGameManager.Instance.RestoreFinished != null)
-			CouchGameManager.Instance.RestoreFinished(message);
+		CouchGameManager.Instance.RestoreFinished(message);
 	}
 
 	#endregion

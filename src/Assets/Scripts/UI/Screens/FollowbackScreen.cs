@@ -74,14 +74,8 @@ public class FollowbackScreen : CouchGameScreen
 		}
 
 		// coroutines cannot run on the inactive screen
-		CouchGameMain main = UnityEngine.Object.FindObjectOfType<CouchGameMain>();
-		if(main == null)
-		{
-			return;
-		}
-
 		s_isPosting = true;
-		main.StartCoroutine(PostForm(s_instance.formURL));
+		UnityEngine.Object.FindObjectOfType<CouchGameMain>().StartCoroutine(PostForm(s_instance.formURL));
 	}
 
 	private static IEnumerator PostForm(string url)
@@ -98,13 +92,7 @@ public class FollowbackScreen : CouchGameScreen
 
 		s_isPosting = false;
 
-		if(!string.IsNullOrEmpty(www.error))
-		{
-			Debug.Log("[FollowbackScreen] Followback form post failed: " + www.error);
-			yield break;
-		}
-
-		if(PlayerPrefs.GetString(PREFS_FOLLOWBACK_HANDLE_KEY) == handle && PlayerPrefs.GetInt(PREFS_FOLLOWBACK_SCORE_KEY) == score)
+		if(string.IsNullOrEmpty(www.error))
 		{
 			PlayerPrefs.DeleteKey(PREFS_FOLLOWBACK_HANDLE_KEY);
 			PlayerPrefs.DeleteKey(PREFS_FOLLOWBACK_SCORE_KEY);
@@ -112,8 +100,7 @@ public class FollowbackScreen : CouchGameScreen
 		}
 		else
 		{
-			// a newer form was saved while this one was posting
-			SubmitFollowbackForm();
+			Debug.Log("[FollowbackScreen] Followback form post failed: " + www.error);
 		}
 	}
 }
