@@ -38,4 +38,19 @@ public class FileTreeTests
 		Assert.Contains("/only.txt", log);
 		Assert.DoesNotContain("same.txt", log);
 	}
+
+	[Fact]
+	public void InsertWithoutAParentGoesUnderTheRootAndANodeBuiltWithChildrenCountsThem()
+	{
+		FileTree tree = new FileTree("base/");
+		FileTree.PathNode file = new FileTree.PathNode(tree.Root, FileTree.PathNode.NodeType.FILE, "couch.txt", "base/", '/');
+		Assert.True(tree.TryInsert("couch.txt", file));
+		Assert.Same(file, tree.Find("/couch.txt"));
+
+		FileTree.PathNode[] children = { new FileTree.PathNode(null, FileTree.PathNode.NodeType.FILE, "a", "base/", '/'), new FileTree.PathNode(null, FileTree.PathNode.NodeType.FILE, "b", "base/", '/') };
+		FileTree.PathNode folder = new FileTree.PathNode(FileTree.PathNode.NodeType.FOLDER, "sofas", new[] { "a", "b" }, children, "base/", '/');
+		Assert.Equal(2, folder.Count);
+		Assert.True(folder.TryRemove("a"));
+		Assert.Equal(1, folder.Count);
+	}
 }

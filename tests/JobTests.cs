@@ -93,6 +93,14 @@ public class JobTests
 	}
 
 	[Fact]
+	public void ARunStartedRightAfterTheLastOneEndedHasOnlyItsOwnObstacles()
+	{
+		// the last run ends while its next sequence is still waiting to come
+		string o = Play(Run + "wait 3.3\npress Space\nwait 1.1\npress Return\nwait 0.1\npress Return\nwait 1.4\nshow\n", "--infinite");
+		Assert.Single(Regex.Matches(o.Split("--- t=")[1], "obstacle "));
+	}
+
+	[Fact]
 	public void ResultsSettingsComeBackToTheResultsAndRetryGoesToTheBuyScreen()
 	{
 		string o = Play(Over + "press LeftArrow\npress Return\nwait 1\nshow\npress Escape\nwait 1\nshow\npress RightArrow\npress Return\nwait 1\nshow\n");
@@ -177,7 +185,7 @@ public class JobTests
 		string o = Game.Run(data, Over + "press RightArrow\npress Return\nwait 1\n");
 		string image = Path.Combine(data, "ShareImage.png");
 		InOrder(o, "[Share] action: android.intent.action.SEND", "[Share] type: image/*", "[Share] subject: Ouch! Couch Rocks!",
-			"[Share] text: 1 fans flew off my #OuchCouch with 29 points!", "[Share] stream: " + image);
+			"[Share] text: 1 fans flew off my #OuchCouch with 29 points!", "[Share] stream: file://" + image);
 		Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(image)[0..4]);
 	}
 

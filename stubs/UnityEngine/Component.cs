@@ -121,5 +121,10 @@ namespace UnityEngine
 			}
 			return Scene.StartCoroutine(this, routine);
 		}
+
+		public void StopAllCoroutines()
+		{
+			Scene.StopCoroutines(this);
+		}
 	}
 }

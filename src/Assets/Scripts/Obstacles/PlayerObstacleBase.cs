@@ -98,8 +98,8 @@ public class PlayerObstacleBase : ScrollingObjectBase, IPlayerObstacle {
 
 	void OnTriggerEnter2D(Collider2D other){
 		if (other == PlayerCouch.CouchCollider && !m_collisionDispatched) {
-			HandlePlayerCollision(gameObject);
 			m_collisionDispatched = true;
+			HandlePlayerCollision(gameObject);
 		}
 	}
 

@@ -76,7 +76,7 @@ namespace Pelsatia{
 				m_root = value; // It is the root.
 				return true;
 			}
-			T parentNode = m_root.Find(parent);
+			T parentNode = parent == null ? null : m_root.Find(parent);
 			if(parentNode != null){
 				if(parentNode.TryAdd(key, value)){
 					return true;
@@ -173,6 +173,7 @@ namespace Pelsatia{
 					for(int i = 0; i < keys.Length; i++){
 						if(!m_children.ContainsKey(keys[i])){
 							m_children.Add(keys[i], nodes[i]);
+							m_count++;
 						}
 						else if(m_children[keys[i]].Compare(nodes[i]) != 0){
 							Debug.LogWarning("You're attempting to change an existing node. Are you sure you really want to do this?");

@@ -111,7 +111,7 @@ public class ShareManager : MonoBehaviour
 				AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
 				
 				// Parse the image Uri
-				AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", m_imagePath);
+				AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + m_imagePath);
 				
 				Debug.Log("[ShareManager] uriObject.ToString: " + uriObject.Call<string>("toString"));
 				

@@ -61,10 +61,11 @@ public class PlayerObstacleGenerator : MonoBehaviour
 	private void HandleGameReset()
 	{
 		m_girlTimer = 0f;
+		StopAllCoroutines();
 
-		foreach (PlayerObstacleSequence runningSequence in m_runningSequences)
+		foreach (PlayerObstacleSequence runningSequence in m_runningSequences.ToArray())
 		{
-			runningSequence.Clean();
+			HandleSequenceComplete(runningSequence, false);
 		}
 
 		m_runningSequences.Clear();
@@ -189,8 +190,8 @@ public class PlayerObstacleGenerator : MonoBehaviour
 
 			GroundObstacle groundObstacle = groundObstacleGameObject.GetComponent<GroundObstacle>();
 			groundObstacle.Order = groundObstacleConfig.order;
-			groundObstacle.startY = groundObstacleConfig.startY != 0 ? groundObstacleConfig.startY : groundObstacleConfig.template.startY;
-			groundObstacle.m_speedScale = (obstacleConfig.speedScale != 0) ? groundObstacleConfig.speedScale : groundObstacleConfig.template.SpeedScale;
+			groundObstacle.startY = (groundObstacleConfig.startY != 0 && groundObstacleConfig.startY != -1) ? groundObstacleConfig.startY : groundObstacleConfig.template.startY;
+			groundObstacle.m_speedScale = (obstacleConfig.speedScale != 0 && obstacleConfig.speedScale != -1) ? groundObstacleConfig.speedScale : groundObstacleConfig.template.SpeedScale;
 
 			sequenceObstacles.Add(groundObstacle);
 			break;
@@ -202,8 +203,8 @@ public class PlayerObstacleGenerator : MonoBehaviour
 			BounceObstacle bounceObstacleTemplate = (BounceObstacle)obstacleConfig.Template;
 
 			bounceObstacle.Order = bounceObstacleConfig.order;
-			bounceObstacle.startY = bounceObstacleConfig.startY != 0 ? bounceObstacleConfig.startY : bounceObstacleConfig.template.startY;
-			bounceObstacle.m_speedScale = (bounceObstacleConfig.speedScale != 0) ? bounceObstacleConfig.speedScale : bounceObstacleTemplate.SpeedScale;
+			bounceObstacle.startY = (bounceObstacleConfig.startY != 0 && bounceObstacleConfig.startY != -1) ? bounceObstacleConfig.startY : bounceObstacleConfig.template.startY;
+			bounceObstacle.m_speedScale = (bounceObstacleConfig.speedScale != 0 && bounceObstacleConfig.speedScale != -1) ? bounceObstacleConfig.speedScale : bounceObstacleTemplate.SpeedScale;
 			bounceObstacle.bounceTime = (bounceObstacleConfig.bounceTime != 0) ? bounceObstacleConfig.bounceTime : bounceObstacleTemplate.bounceTime;
 			bounceObstacle.bounceHeight = (bounceObstacleConfig.bounceHeight != 0) ? bounceObstacleConfig.bounceHeight : bounceObstacleTemplate.bounceHeight;
 			bounceObstacle.bounceType = bounceObstacleConfig.bounceType;
@@ -218,8 +219,8 @@ public class PlayerObstacleGenerator : MonoBehaviour
 			VerticalObstacle verticalObstacleTemplate = (VerticalObstacle)obstacleConfig.Template;
 
 			verticalObstacle.Order = verticalObstacleConfig.order;
-			verticalObstacle.startY = verticalObstacleConfig.startY != 0 ? verticalObstacleConfig.startY : verticalObstacleConfig.template.startY;
-			verticalObstacle.m_speedScale = (verticalObstacleConfig.speedScale != 0) ? verticalObstacleConfig.speedScale : verticalObstacleConfig.template.SpeedScale;
+			verticalObstacle.startY = (verticalObstacleConfig.startY != 0 && verticalObstacleConfig.startY != -1) ? verticalObstacleConfig.startY : verticalObstacleConfig.template.startY;
+			verticalObstacle.m_speedScale = (verticalObstacleConfig.speedScale != 0 && verticalObstacleConfig.speedScale != -1) ? verticalObstacleConfig.speedScale : verticalObstacleConfig.template.SpeedScale;
 			verticalObstacle.normExtensionValue = (verticalObstacleConfig.extensionValue != 0) ? verticalObstacleConfig.extensionValue : verticalObstacleTemplate.normExtensionValue;
 			verticalObstacle.objectFlightTime = (verticalObstacleConfig.objectFlightTime != 0) ? verticalObstacleConfig.objectFlightTime : verticalObstacleTemplate.objectFlightTime;
 			verticalObstacle.yHeight = (verticalObstacleConfig.objectYHeight != 0) ? verticalObstacleConfig.objectYHeight : verticalObstacleTemplate.yHeight;
@@ -234,8 +235,8 @@ public class PlayerObstacleGenerator : MonoBehaviour
 			AirObstacle airObstacleTemplate = (AirObstacle)obstacleConfig.Template;
 
 			airObstacle.Order = airObstacleConfig.order;
-			airObstacle.startY = airObstacleConfig.startY != 0 ? airObstacleConfig.startY : airObstacleConfig.template.StartY;
-			airObstacle.m_speedScale = (airObstacleConfig.speedScale != 0) ? airObstacleConfig.speedScale : airObstacleConfig.template.SpeedScale;
+			airObstacle.startY = (airObstacleConfig.startY != 0 && airObstacleConfig.startY != -1) ? airObstacleConfig.startY : airObstacleConfig.template.StartY;
+			airObstacle.m_speedScale = (airObstacleConfig.speedScale != 0 && airObstacleConfig.speedScale != -1) ? airObstacleConfig.speedScale : airObstacleConfig.template.SpeedScale;
 			airObstacle.minOscillationMagnitude = (airObstacleConfig.minOscillationMagnitude != 0) ? airObstacleConfig.minOscillationMagnitude : airObstacleTemplate.minOscillationMagnitude;
 			airObstacle.maxOscillationMagnitude = (airObstacleConfig.maxOscillationMagnitude != 0) ? airObstacleConfig.maxOscillationMagnitude : airObstacleTemplate.maxOscillationMagnitude;
 			airObstacle.minOscillationFrequency = (airObstacleConfig.minOscillationFrequency != 0) ? airObstacleConfig.minOscillationFrequency : airObstacleTemplate.minOscillationFrequency;
