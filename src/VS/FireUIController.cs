@@ -51,6 +51,9 @@ public class FireUIController : MonoBehaviour
 
 	void RestoreCurrentObjectScale()
 	{
+		if (uiObjects.Length == 0)
+			return;
+
 		HOTween.Kill(uiObjects[m_currentIndex].transform);
 		HOTween.To(uiObjects[m_currentIndex].transform, .25f, m_restoreParm);
 	}
@@ -114,7 +117,7 @@ public class FireUIController : MonoBehaviour
 		}
 		else if (InputController.GetActionKeyDown(ActionCode.SELECT))
 		{
-			if (uiObjects[m_currentIndex].fireUIObjectAction != null)
+			if (uiObjects.Length > 0 && uiObjects[m_currentIndex].fireUIObjectAction != null)
 				uiObjects[m_currentIndex].fireUIObjectAction();
 		}
 		else if (InputController.GetActionKeyDown(ActionCode.BACK))

@@ -7,6 +7,8 @@ public class SignInManager : MonoBehaviour
 
 	private bool m_isInitialized;
 	private bool m_isSigningIn;
+	// called when the pending sign-in succeeds
+	private System.Action m_onSignedIn;
 
 	#region Sign In
 
@@ -38,6 +40,8 @@ public class SignInManager : MonoBehaviour
 		if (!m_isInitialized)
 			Initialize();
 
+		m_onSignedIn += onSignedIn;
+
 		if (m_isSigningIn)
 			return;
 
@@ -48,8 +52,10 @@ public class SignInManager : MonoBehaviour
 			m_isSigningIn = false;
 			Debug.Log("[SignInManager] Sign in " + (success ? "succeeded: " + PlayGames.PlayerName : "failed"));
 
-			if (success && onSignedIn != null)
-				onSignedIn();
+			System.Action signedIn = m_onSignedIn;
+			m_onSignedIn = null;
+			if (success && signedIn != null)
+				signedIn();
 		});
 	}
 

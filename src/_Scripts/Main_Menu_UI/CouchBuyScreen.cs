@@ -305,6 +305,7 @@ public class CouchBuyScreen : CouchGameScreen
 		{
 			MessageManager.Instance.ClearMessages -= HandleClearMessages;
 			MessageManager.Instance.Message -= HandleMessage;
+			CouchGameManager.Instance.CoolDownComplete -= HandleCoolDownComplete;
 
 			startArea.collider.enabled = false;
 

@@ -95,7 +95,7 @@ namespace Pelsatia{
 		private string BytesToString(byte[] bytes){
 			string output = " ";
 			for(int i = 0; i < bytes.Length; i++){
-				output += bytes[i];
+				output += bytes[i].ToString("x2");
 			}
 			return output;
 		}
@@ -253,7 +253,7 @@ namespace Pelsatia{
 						output += result[i];
 					}
 					else{
-						output = output + "/" + result[i];
+						output = output + m_delimiter + result[i];
 					}
 				}
 				return output;
@@ -286,7 +286,7 @@ namespace Pelsatia{
 				for(int i = 0; i < layers.Length; i++){
 					if(node.LayerContains( layers[i] )){
 						node = node[layers[i]];
-						if( node.Key.CompareTo( layers[ layers.Length - 1 ] ) == 0 ){
+						if( i == layers.Length - 1 ){
 							return node;
 						}
 					}
@@ -316,11 +316,12 @@ namespace Pelsatia{
 				char[] c = new char[]{ delimiter };
 				string[] layers = path.Split( c, StringSplitOptions.RemoveEmptyEntries );
 				if(layers.Length < 1){ 
-					Debug.Log("Invalid directory. " + path + " Delim: " + c);
+					Debug.Log("Invalid directory. " + path + " Delim: " + delimiter);
 					return false;
 				}
 				PathNode cur = this;
 				string curDirPath = baseDir;
+				bool created = type == NodeType.FILE;
 				for(int i = 0; i < layers.Length - (type == NodeType.FILE ? 1 : 0); i++){ // If it's last then make it a file
 					if(cur.LayerContains( layers[i] )){
 						cur = cur[layers[i]];
@@ -329,6 +330,7 @@ namespace Pelsatia{
 						// Iterate down into the rest of the items
 						PathNode dirNode = new PathNode(cur, NodeType.FOLDER, layers[i], baseDir, delimiter, status);
 						if(cur.TryAdd(layers[i], dirNode)){
+							created = true;
 							cur = cur[layers[i]];
 							curDirPath += cur.Key + "/";
 						}
@@ -351,7 +353,9 @@ namespace Pelsatia{
 						return false;
 					}
 				}
-				m_count++;
+				if(created){
+					m_count++;
+				}
 				return true;
 			}
 			#endregion

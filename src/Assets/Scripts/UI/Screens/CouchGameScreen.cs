@@ -148,6 +148,7 @@ public abstract class CouchGameScreen : MonoBehaviour
 			tweenParms.OnStart(()=>{
 				Enable(true);
 			});
+			if(callback != null) tweenParms.OnComplete(callback);
 		}
 		else
 		{

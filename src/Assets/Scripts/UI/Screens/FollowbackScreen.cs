@@ -102,5 +102,7 @@ public class FollowbackScreen : CouchGameScreen
 		{
 			Debug.Log("[FollowbackScreen] Followback form post failed: " + www.error);
 		}
+
+		www.Dispose();
 	}
 }

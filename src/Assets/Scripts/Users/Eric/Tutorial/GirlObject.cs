@@ -102,7 +102,7 @@ public class GirlObject : PlayerObstacleBase {
 
 		foreach (SpriteRenderer part in parts) {
 			if (part.rigidbody2D != null) {
-				part.rigidbody2D.AddForceAtPosition(new Vector2(0.05f, 0.3f), PlayerCouch.CouchCollider.transform.localPosition);
+				part.rigidbody2D.AddForceAtPosition(new Vector2(0.05f, 0.3f), PlayerCouch.CouchCollider.transform.position);
 				ObstacleSubObject subObject = part.transform.GetComponent<ObstacleSubObject>();
 				if (subObject != null) {
 					subObject.GroundCollision += HandleGroundCollided;
@@ -155,6 +155,9 @@ public class GirlObject : PlayerObstacleBase {
 				ObstacleSubObject subObject = part.transform.GetComponent<ObstacleSubObject>();
 				if (subObject != null && subObject.PlayerCollided != null) {
 					subObject.PlayerCollided -= HandlePlayerCollision;
+				}
+				if (subObject != null) {
+					subObject.GroundCollision -= HandleGroundCollided;
 				}
 			}
 		}
