@@ -1,15 +1,13 @@
 // Stand-in for Unity's engine (UnityEngine.WWW): a web request; with a form it sends a real HTTP POST (form-urlencoded) in the background.
 // A coroutine that yields it waits until it is done; the post and its result are printed (the result when the game first sees it done).
-// Dispose cancels a post still under way.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		private sealed class Result
 		{
@@ -22,7 +20,6 @@ namespace UnityEngine
 		private string m_url;
 		private Task<Result> m_request;
 		private bool m_reported;
-		private CancellationTokenSource m_cancel = new CancellationTokenSource();
 
 		public WWW(string url, WWWForm form)
 		{
@@ -37,7 +34,7 @@ namespace UnityEngine
 			string body = content.ReadAsStringAsync().Result;
 			Console.WriteLine("[WWW] POST " + url + " " + body);
 
-			m_request = Task.Run(() => Post(url, content, m_cancel.Token));
+			m_request = Task.Run(() => Post(url, content));
 		}
 
 		#region Public
@@ -53,11 +50,6 @@ namespace UnityEngine
 		public override bool keepWaiting
 		{
 			get { return Finished() == null; }
-		}
-
-		public void Dispose()
-		{
-			m_cancel.Cancel();
 		}
 		#endregion
 
@@ -84,12 +76,12 @@ namespace UnityEngine
 			return result;
 		}
 
-		private static async Task<Result> Post(string url, HttpContent content, CancellationToken cancel)
+		private static async Task<Result> Post(string url, HttpContent content)
 		{
 			Result result = new Result();
 			try
 			{
-				using (HttpResponseMessage response = await s_client.PostAsync(url, content, cancel).ConfigureAwait(false))
+				using (HttpResponseMessage response = await s_client.PostAsync(url, content).ConfigureAwait(false))
 				{
 					result.status = (int)response.StatusCode + " " + response.ReasonPhrase;
 					if (!response.IsSuccessStatusCode)

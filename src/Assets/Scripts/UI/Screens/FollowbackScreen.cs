@@ -102,7 +102,5 @@ public class FollowbackScreen : CouchGameScreen
 		{
 			Debug.Log("[FollowbackScreen] Followback form post failed: " + www.error);
 		}
-
-		www.Dispose();
 	}
 }
