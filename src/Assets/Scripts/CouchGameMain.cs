@@ -53,7 +53,7 @@ public class CouchGameMain : MonoBehaviour
     public float slopeAngle = 2.5f;
 
     private bool m_gameStarted = false;
-    private int m_hackyInt;
+    private int m_startupFrame;
 
     [SerializeField]
     private PartyBus m_partyBus;
@@ -125,34 +125,34 @@ public class CouchGameMain : MonoBehaviour
     private void ResizeToScreen()
     {
         // Retrieve screen sizes
-        Ray topRight = Camera.main.ViewportPointToRay(Vector3.zero);
-        Ray bottomLeft = Camera.main.ViewportPointToRay(Vector3.one);
-        ScreenWorldWidth = bottomLeft.origin.x - topRight.origin.x;
-        ScreenWorldHeight = bottomLeft.origin.y - topRight.origin.y;
+        Ray bottomLeft = Camera.main.ViewportPointToRay(Vector3.zero);
+        Ray topRight = Camera.main.ViewportPointToRay(Vector3.one);
+        ScreenWorldWidth = topRight.origin.x - bottomLeft.origin.x;
+        ScreenWorldHeight = topRight.origin.y - bottomLeft.origin.y;
         CameraRect = Camera.main.rect;
 
         // Resize game world wrapper so all objects can continue referencing the static background size
         Bounds bgBounds = backgroundPlane.renderer.bounds;
-        float siz = bgBounds.max.y - bgBounds.min.y;
-        float scl = ScreenWorldHeight / siz;
-        gameWorldContainer.transform.localScale = new Vector3(scl, scl, 1f);
-        buyScreen.transform.localScale = new Vector3(scl, scl, 1f);
+        float size = bgBounds.max.y - bgBounds.min.y;
+        float scale = ScreenWorldHeight / size;
+        gameWorldContainer.transform.localScale = new Vector3(scale, scale, 1f);
+        buyScreen.transform.localScale = new Vector3(scale, scale, 1f);
 
         // Sets the game lengths accordingly
         ObjectWorldStartPoint = objectStartPoint.position;
         ObjectWorldEndPoint = objectEndPoint.position;
         ObjectLocalStartPoint = objectStartPoint.localPosition;
         ObjectLocalEndPoint = objectEndPoint.localPosition;
-        ScreenWorldTopRight = bottomLeft.origin;
-        ScreenWorldBottomLeft = topRight.origin;
-        ScreenLocalTopRight = gameWorldContainer.transform.worldToLocalMatrix.MultiplyVector(bottomLeft.origin);
-        ScreenLocalBottomLeft = gameWorldContainer.transform.worldToLocalMatrix.MultiplyVector(topRight.origin);
+        ScreenWorldTopRight = topRight.origin;
+        ScreenWorldBottomLeft = bottomLeft.origin;
+        ScreenLocalTopRight = gameWorldContainer.transform.worldToLocalMatrix.MultiplyVector(topRight.origin);
+        ScreenLocalBottomLeft = gameWorldContainer.transform.worldToLocalMatrix.MultiplyVector(bottomLeft.origin);
 
         fadedBlackBG.SetDimensions(Screen.width, Screen.height);
 
         // Position life meter
         Vector3 pos = lifeMeter.transform.position;
-        pos.x = topRight.origin.x;
+        pos.x = bottomLeft.origin.x;
         lifeMeter.transform.position = pos;
     }
 
@@ -197,20 +197,20 @@ public class CouchGameMain : MonoBehaviour
 
     private void Update()
     {
-        if (m_hackyInt == 0)
+        if (m_startupFrame == 0)
         {
-            m_hackyInt++;
+            m_startupFrame++;
         }
-        else if (m_hackyInt == 1)
+        else if (m_startupFrame == 1)
         {
             TrueStart();
-            m_hackyInt++;
+            m_startupFrame++;
         }
     }
 
     private void FixedUpdate()
     {
-        if (m_hackyInt == 2)
+        if (m_startupFrame == 2)
         {
             if (m_gameStarted)
             {

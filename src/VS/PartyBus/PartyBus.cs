@@ -5,7 +5,7 @@ public class PartyBus : MonoBehaviour
 {
 	public static System.Action JumpOnBus;
 
-	const float TRANSALTE_TIME = 5f;
+	const float TRANSLATE_TIME = 5f;
 
 	private Vector3 m_startPosition;
 
@@ -73,6 +73,6 @@ public class PartyBus : MonoBehaviour
 		NGUITools.SetActive(m_partyBusTransform.gameObject, true);
 
 		// Translate the bus
-		HOTween.To(transform, TRANSALTE_TIME, m_translateParms);
+		HOTween.To(transform, TRANSLATE_TIME, m_translateParms);
 	}
 }

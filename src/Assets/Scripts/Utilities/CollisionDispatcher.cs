@@ -28,7 +28,7 @@ public class CollisionDispatcher : MonoBehaviour {
 	
 	}
 	
-	#region 3D Collsion Events
+	#region 3D Collision Events
 
     void OnCollisionEnter(Collision collision) {
 		if (CollisionEnter != null) { 
@@ -50,7 +50,7 @@ public class CollisionDispatcher : MonoBehaviour {
 
 	#endregion
 
-	#region 2D Collsion Events
+	#region 2D Collision Events
 
 	void OnCollisionEnter2D(Collision2D collision) {
 		if (CollisionEnter2D != null) { 

@@ -52,30 +52,30 @@ public class CouchGameStartScreen : CouchGameScreen
 		logoTweenParms.Ease(EaseType.EaseOutElastic);
 
 		float ref_time;
-		Sequence seque = new Sequence();
-		seque.AppendInterval(0.2f);
+		Sequence sequence = new Sequence();
+		sequence.AppendInterval(0.2f);
 
-		ref_time = seque.Append(HOTween.From(couchImage.transform, 0.5f, couchTweenParms));
+		ref_time = sequence.Append(HOTween.From(couchImage.transform, 0.5f, couchTweenParms));
 
-		seque.InsertCallback(ref_time, ()=>{
+		sequence.InsertCallback(ref_time, ()=>{
 			AudioManager.Instance.PlaySoundClip(crashSound1, AudioType.GUI_SOUND, 1.0f);
 		});
 
-		ref_time = seque.Append(HOTween.From(logoImage.transform, 0.5f, logoTweenParms));
+		ref_time = sequence.Append(HOTween.From(logoImage.transform, 0.5f, logoTweenParms));
 
-		seque.InsertCallback(ref_time, ()=>{
+		sequence.InsertCallback(ref_time, ()=>{
 			AudioManager.Instance.PlaySoundClip(crashSound1, AudioType.GUI_SOUND, 1.0f);
 		});
 
-		seque.InsertCallback(ref_time, ()=>{
+		sequence.InsertCallback(ref_time, ()=>{
 			HOTween.Shake(couchImage.transform, 0.5f, new TweenParms().Prop("localPosition", new Vector3(0, 50, 0)), 0.1f, 0.12f);
 		});
 
-		seque.AppendInterval(0.5f);
+		sequence.AppendInterval(0.5f);
 		
-		seque.AppendCallback(HandleIntroComplete);
+		sequence.AppendCallback(HandleIntroComplete);
 
-		seque.Play();
+		sequence.Play();
 	}
 
 	private void HandleIntroComplete()
@@ -98,24 +98,24 @@ public class CouchGameStartScreen : CouchGameScreen
 		startAppear.Ease(EaseType.EaseOutBack);
 
 		float ref_time;
-		Sequence seque = new Sequence();
-		ref_time = seque.Append(HOTween.From(startText.transform, 0.2f, startAppear));
+		Sequence sequence = new Sequence();
+		ref_time = sequence.Append(HOTween.From(startText.transform, 0.2f, startAppear));
 
-		seque.InsertCallback(ref_time, ()=>{
+		sequence.InsertCallback(ref_time, ()=>{
 			HOTween.Shake(couchImage.transform, 0.5f, shakeParms, 0.1f, 0.12f);
 		});
 
-		seque.InsertCallback(ref_time, ()=>{
+		sequence.InsertCallback(ref_time, ()=>{
 			HOTween.Shake(logoImage.transform, 0.5f, logoShakeParms, 0.1f, 0.12f);
 		});
 
-		seque.AppendCallback(()=>{
+		sequence.AppendCallback(()=>{
 			AudioManager.Instance.PlaySoundClip(crashSound2, AudioType.GUI_SOUND, 1f);
 		});
 
-		seque.AppendCallback(HandleStartupComplete);
+		sequence.AppendCallback(HandleStartupComplete);
 
-		seque.Play();
+		sequence.Play();
 	}
 
 	private void HandleStartupComplete()

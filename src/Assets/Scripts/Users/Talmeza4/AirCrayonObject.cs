@@ -5,8 +5,8 @@ public class AirCrayonObject : AirObject {
 	public GameObject nonLethalCollider;
 
 	void Start() {
-		CollisionDispatcher nonlethalCollider = nonLethalCollider.AddComponent<CollisionDispatcher>();
-		nonlethalCollider.CollisionEnter2D = HandleNLCollisionEnter;
+		CollisionDispatcher collisionDispatcher = nonLethalCollider.AddComponent<CollisionDispatcher>();
+		collisionDispatcher.CollisionEnter2D = HandleNLCollisionEnter;
 	}
 	
 	// Update is called once per frame
@@ -21,8 +21,8 @@ public class AirCrayonObject : AirObject {
 		childLocalPosition.y = Mathf.Sin(m_oscillationCycle) * oscillationMagnitude;
 		transform.localPosition = childLocalPosition;
 
-		float sinResult = Mathf.Cos (m_oscillationCycle) * oscillationMagnitude;
-		transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, -sinResult * 45f));
+		float cosResult = Mathf.Cos (m_oscillationCycle) * oscillationMagnitude;
+		transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, -cosResult * 45f));
 	}
 
 	public override void Enable() {

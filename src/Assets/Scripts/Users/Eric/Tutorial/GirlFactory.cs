@@ -3,7 +3,7 @@ using UnityEngine;
 public static class GirlFactory
 {
 	private const string GIRL_PREFAB_PATH = "Prefabs/Girls/Girl";
-	private const int GIRL_COUNT = 9;
+	public const int GIRL_COUNT = 9;
 
 	private static GameObject[] m_girlPrefabs;
 

@@ -82,10 +82,10 @@ public class PlayerObstacleGenerator : MonoBehaviour
 
 		for (int i = 0; i < girlPoolSize; i++)
 		{
-			GirlObject ketchup = GirlFactory.GetGirl(i % 9);
-			ketchup.ObstacleDisabledCallback = HandleGirlDisabled;
+			GirlObject girl = GirlFactory.GetGirl(i % GirlFactory.GIRL_COUNT);
+			girl.ObstacleDisabledCallback = HandleGirlDisabled;
 
-			ObjectInit(ketchup.gameObject);
+			ObjectInit(girl.gameObject);
 		}
 
 		CreatePool(m_groundObstacles, 5, out m_groundPool);
@@ -263,10 +263,10 @@ public class PlayerObstacleGenerator : MonoBehaviour
 		if (m_girlTimer > girlInterval)
 		{
 			m_girlTimer = 0f;
-			GirlObject temp = m_girlPool.New().GetComponent<GirlObject>();
-			temp.transform.localPosition = objectStart.localPosition;
-			temp.Enable();
-			temp.ObstacleDisabledCallback = HandleGirlDisabled;
+			GirlObject girl = m_girlPool.New().GetComponent<GirlObject>();
+			girl.transform.localPosition = objectStart.localPosition;
+			girl.Enable();
+			girl.ObstacleDisabledCallback = HandleGirlDisabled;
 		}
 	}
 
@@ -280,7 +280,7 @@ public class PlayerObstacleGenerator : MonoBehaviour
 			{
 				m_nextSequenceIndex = m_sequenceTemplates[template.extraLifeSequence.difficulty].IndexOf(template.extraLifeSequence);
 				m_nextSequenceDifficulty = template.extraLifeSequence.difficulty;
-				currentObstacleSequence.nextSequnceInterval = template.extraLifeIntervalOverride;
+				currentObstacleSequence.nextSequenceInterval = template.extraLifeIntervalOverride;
 				return;
 			}
 		}
@@ -297,19 +297,19 @@ public class PlayerObstacleGenerator : MonoBehaviour
 
 			m_nextSequenceIndex = m_sequenceTemplates[followUpSequence.difficulty].IndexOf(followUpSequence);
 			m_nextSequenceDifficulty = followUpSequence.difficulty;
-			currentObstacleSequence.nextSequnceInterval = template.followUpIntervalOverride;
+			currentObstacleSequence.nextSequenceInterval = template.followUpIntervalOverride;
 		}
 		else
 		{
 			m_nextSequenceIndex = UnityEngine.Random.Range(0, m_sequenceTemplates[CouchGameManager.Instance.CurrentDifficulty].Count);
 			m_nextSequenceDifficulty = CouchGameManager.Instance.CurrentDifficulty;
-			currentObstacleSequence.nextSequnceInterval = CouchGameManager.Instance.GlobalSequenceInterval;
+			currentObstacleSequence.nextSequenceInterval = CouchGameManager.Instance.GlobalSequenceInterval;
 		}
 	}
 
 	private void HandleSequenceGenerated(PlayerObstacleSequence currentObstacleSequence)
 	{
-		StartCoroutine(GenerateNextSequence(currentObstacleSequence.nextSequnceInterval));
+		StartCoroutine(GenerateNextSequence(currentObstacleSequence.nextSequenceInterval));
 	}
 
 	private IEnumerator GenerateNextSequence(float delay)

@@ -9,7 +9,7 @@ public class PlayerObstacleSequence
 	public int sequenceIndex;
 	public ObstacleDifficulty difficulty;
 	public float obstacleInterval;
-	public float nextSequnceInterval;
+	public float nextSequenceInterval;
 	public Action<PlayerObstacleSequence> SequenceStart;
 	public Action<PlayerObstacleSequence> SequenceGenerated;
 	public Action<PlayerObstacleSequence, bool> SequenceComplete;
