@@ -128,7 +128,7 @@ public class AnalyticsManager
             double elapsed = (m_gamePause - m_gameStart).TotalSeconds;
             GA.API.Design.NewEvent("GameComplete:Pause", (float) elapsed);
             GA.API.Design.NewEvent("Funnel:GameComplete:Pause", (float) elapsed);
-            GA.API.Design.NewEvent("SequentialGames:Pause", (float) m_gameCount);
+            GA.API.Design.NewEvent("SequentialGames:Pause", m_gameCount);
         }
     }
 
@@ -157,7 +157,7 @@ public class AnalyticsManager
 
         if (!m_gamePaused)
         {
-            GA.API.Design.NewEvent("SequentialGames:Quit", (float) m_gameCount);
+            GA.API.Design.NewEvent("SequentialGames:Quit", m_gameCount);
         }
     }
     
@@ -170,9 +170,9 @@ public class AnalyticsManager
             GA.API.Design.NewEvent("GameComplete:Normal", (float) elapsed);
             GA.API.Design.NewEvent("Funnel:GameComplete:Normal", (float) elapsed);
             
-            GA.API.Design.NewEvent("Game:Obstacles", (float) m_gameObstacles);
-            GA.API.Design.NewEvent("Game:Girls", (float) m_gameGirls);
-            GA.API.Design.NewEvent("Game:Score", (float) score);
+            GA.API.Design.NewEvent("Game:Obstacles", m_gameObstacles);
+            GA.API.Design.NewEvent("Game:Girls", m_gameGirls);
+            GA.API.Design.NewEvent("Game:Score", score);
             GA.API.Design.NewEvent("Game:Time", (float) elapsed);
         }
     }

@@ -154,7 +154,7 @@ public sealed class CouchGameManager
 				++temp;
 				m_currentDifficulty = (ObstacleDifficulty)temp;
 				m_difficultyTimer = 0f;
-				m_currentDifficultyTime = (float)m_difficultyTimeThresholds[m_currentDifficulty];
+				m_currentDifficultyTime = m_difficultyTimeThresholds[m_currentDifficulty];
 			}
 		}
 	}

@@ -102,8 +102,7 @@ public class PlayerCouch : MonoBehaviour
 			}
 		}
 
-		bool actionDown = false;
-		actionDown = InputController.GetActionKeyDown( ActionCode.JUMP);
+		bool actionDown = InputController.GetActionKeyDown( ActionCode.JUMP);
 
 		if (actionDown && couch.isGrounded) 
 		{
